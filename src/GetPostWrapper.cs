@@ -1,0 +1,39 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+internal class GetPostWrapper : MonoBehaviour
+{
+	public WWW GET(string url)
+	{
+		WWW www = new WWW(url);
+		StartCoroutine(WaitForRequest(www));
+		return www;
+	}
+
+	public WWW POST(string url, Dictionary<string, string> post)
+	{
+		WWWForm form = new WWWForm();
+		foreach(KeyValuePair<string, string> post_arg in post)
+		{
+			form.AddField(post_arg.Key, post_arg.Value);
+		}
+		WWW www = new WWW(url, form);
+
+		StartCoroutine(WaitForRequest(www));
+		return www;
+	}
+
+	private IEnumerator WaitForRequest(WWW www)
+	{
+		yield return www;
+
+		// check for errors
+		if (www.error == null)
+		{
+			Debug.Log("WWW Ok!: " + www.text);
+		} else {
+			Debug.Log("WWW Error: "+ www.error);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GoalsAndExperience : MonoBehaviour 
+{
+	void Start () 
+	{
+	
+	}
+
+	void Update () 
+	{
+	
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Indestructible : MonoBehaviour
+{
+	void Awake ()
+	{
+		DontDestroyOnLoad( gameObject );
+	}
+}
