@@ -24,7 +24,7 @@ public class Base : BaseTower
 		base.SetDamage (msg);
 		hitLose.Play();
 		
-		OnDamage();
+		if (OnDamage != null) OnDamage();
 		SetViewByHealth(health, _activeView, true);
 
 	}

@@ -2,10 +2,8 @@ using Assets.Source.Scripts.HelpTools;
 using Assets.Source.Scripts.MoveTools;
 using UnityEngine;
 using System.Collections.Generic;
-using Utils.UI;
 using Utils.Misc;
 using CodeStage.AntiCheat.ObscuredTypes;
-using UI;
 
 public class BaseMonster : Unit
 {

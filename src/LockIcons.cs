@@ -10,8 +10,8 @@ using UnityEngine;
 public class LockIcons : MonoBehaviour
 {
   
-  private const string LOCK_NAME = "Button_lock";
-  private const string UNLOCK_NAME = "Button";
+  public const string LOCK_NAME = "Button_lock";
+  public const string UNLOCK_NAME = "Button";
 	
 	public ShopButton pvo;
 	public ShopButton oil;

@@ -121,7 +121,7 @@ public class ObtainTime : MonoBehaviour {
 		IPAddress[] Addresses;
 		try
 		{
-			Addresses = Dns.GetHostEntry("time.windows.com").AddressList;
+			Addresses = Dns.GetHostEntry(TimeFunctions.NtpHost).AddressList;
 		}
 		catch(System.Net.Sockets.SocketException)
 		{
@@ -130,7 +130,7 @@ public class ObtainTime : MonoBehaviour {
 		}
 		
 		//The UDP port number assigned to NTP is 123
-		int portNumber = 123;
+		int portNumber = TimeFunctions.NtpPort;
 		IPEndPoint remoteEndPoint = new IPEndPoint(Addresses[0], portNumber); //NTP specific
 		
 		//NTP uses UDP

@@ -127,6 +127,7 @@ public class RayCaster : MonoBehaviour
 
 	private void CameraZoom ( float delta )
 	{
+		if ( !CamController.active ) return;
 		bool isOrthographic = Camera.main.isOrthoGraphic;
 		// perspective camera
 		float val;
@@ -152,6 +153,7 @@ public class RayCaster : MonoBehaviour
 
 	private void CameraMove ( Vector3 pos )
 	{
+		if ( !CamController.active ) return;
 		if ( allowMoveCam ) 
 		{
 			Vector3 delta = pos * Time.fixedDeltaTime * swipeSpeed;

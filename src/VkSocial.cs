@@ -16,6 +16,7 @@ public class VkSocial : MonoBehaviour
 {
 
   private static VkSocial _instance;
+  public static string ApiAddress = "https://api.vk.com/method/";
 
   private Action OnPostComplete;
   private OnImageUploaded OnImageReady;
@@ -56,7 +57,7 @@ public class VkSocial : MonoBehaviour
     this.OnPostComplete = OnPostComplete;
     apiObject.VkResponseRecieved += PostResponseHandler;
 
-    var request = "https://api.vk.com/method/wall.post?message="
+    var request = ApiAddress + "wall.post?message="
                   + WWW.EscapeURL(text)
                   + "&attachments=" + imageUri
                   + "&access_token=" + VkApi.currentToken.access_token;
@@ -99,7 +100,7 @@ public class VkSocial : MonoBehaviour
   public void UploadImageForPost()
   {
     apiObject.VkResponseRecieved += OnUploadPhotoServerResponse;
-    var request = "https://api.vk.com/method/photos.getWallUploadServer?group_id=" + VkApi.currentToken.user_id + "&access_token=" + VkApi.currentToken.access_token;
+    var request = ApiAddress + "photos.getWallUploadServer?group_id=" + VkApi.currentToken.user_id + "&access_token=" + VkApi.currentToken.access_token;
     StartCoroutine(apiObject.Call(request, VkApiMethods.docs_getWallUploadServer));
   }
 
@@ -137,7 +138,7 @@ public class VkSocial : MonoBehaviour
 
     Dictionary<string, object> postResult = Json.Deserialize(request.text) as Dictionary<string, object>;
     
-    var postRequest = "https://api.vk.com/method/photos.saveWallPhoto?server="
+    var postRequest = ApiAddress + "photos.saveWallPhoto?server="
                       + postResult["server"]
                       + "&user_id=" + VkApi.currentToken.user_id
                       + "&group_id=" + VkApi.currentToken.user_id

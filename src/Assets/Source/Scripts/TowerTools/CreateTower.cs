@@ -5,6 +5,7 @@
  */
 using UnityEngine;
 using Assets.Source.Scripts.TowerTools;
+using Assets.Source.Scripts.HelpTools;
 
 namespace Assets.Source.Scripts.TowerTools
 {
@@ -20,6 +21,21 @@ namespace Assets.Source.Scripts.TowerTools
         public static CreateTower Instance
         {
             get { return _instance ?? (_instance = new CreateTower()); }
+        }
+
+        public void Switch()
+        {
+            if (HoldTower == null)
+                return;
+            Position2 cell = PositionTools.WorldToPosition(EngineScript.MouseWorldCoords);
+            if (cell.X < 0 || cell.Y < 0 || cell.X >= Const.GroundArray.GetLength(0) || cell.Y >= Const.GroundArray.GetLength(1) || Const.GroundArray[cell.X, cell.Y])
+                return;
+            Position2 spawn = PositionTools.WorldToPosition(GameObject.Find("Spawn").transform.position);
+            if (!CheckOnBlock.Check(spawn, cell))
+                return;
+            HoldTower.transform.position = PositionTools.PositionToWorld(cell, Const.Height);
+            HoldTower.SendMessage("Place", SendMessageOptions.DontRequireReceiver);
+            HoldTower = null;
         }
 
     }

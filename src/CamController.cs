@@ -1,0 +1,4 @@
+public static class CamController
+{
+	public static bool active = true;
+}

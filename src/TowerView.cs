@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TowerView : MonoBehaviour
+{
+	public float initLevel;
+}
