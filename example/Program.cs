@@ -1,41 +1,21 @@
 // The start: does Unity's part (loads the scenes of the build list, steps frames) and prints the game as it plays.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
-	static void Tap()
-	{
-		Input.SetMouseButton(0, true);
-		EngineHost.Step();
-		Input.SetMouseButton(0, false);
-		EngineHost.Step();
-	}
-
 	public static void Main(string[] args)
 	{
 		int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 60 * 60 * 30;
 		EngineHost.LogToConsole = args.Length > 1;
 		Scenes.Register();
-		EngineHost.LoadScene(0);
-		EngineHost.Step(2);
-		// nothing in the first scene loads the menu: its loader would
-		EngineHost.LoadScene(1);
-		EngineHost.Step(2);
+		OpenMenu();
 		Console.WriteLine("start menu loaded; pressing Play");
-		GameObject.Find("Play").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		EngineHost.RunUntil(() => Application.loadedLevelName == "game", 600);
-		EngineHost.Step(2);
+		OpenGame();
 		Console.WriteLine("game scene loaded");
+		PlayTutorialStart();
 
-		// a new player taps through the tutorial's first panels: the gun arrow, then "Next"
-		for (int i = 0; i < 200 && !AppState.tutorLetNextWave; i++)
-		{
-			GameObject gun = GameObject.Find("TargetGun"), next = GameObject.Find("Next");
-			if (gun != null) gun.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-			else if (next != null) next.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-			else Tap();
-		}
 		Base home = Base.instance;
 		int wave = -1, kills = -1;
 		float health = -1;
@@ -52,6 +32,63 @@ public static class Program
 				Console.WriteLine("  kills {0}, experience {1}, base health {2}", kills, GameObject.Find("gPlayer").GetComponent<gPlayer>().experience.balance, health);
 			}
 		}
-		Console.WriteLine(home == null || home.health <= 0 ? "the base has fallen at wave {0} (frame {1})" : "frame limit reached at wave {0} (frame {1})", wave, frame);
+		if (home != null && home.health > 0)
+		{
+			Console.WriteLine("frame limit reached at wave {0} (frame {1})", wave, frame);
+			return;
+		}
+		Console.WriteLine("the base has fallen at wave {0} (frame {1})", wave, frame);
+		EngineHost.Step(60);
+		// the player taps through the finish panels (the share panel closes by its own button); the game starts anew
+		for (int i = 0; i < 100 && Base.instance == home; i++)
+		{
+			if (GameObject.Find("ScoreText") != null)
+				Console.WriteLine("finish panel, score: {0}", GameObject.Find("ScoreText").GetComponent<Text>().text);
+			if (GameObject.Find("SocialMenu") == null) Tap();
+			else { Press("Close"); EngineHost.Step(); }
+		}
+		EngineHost.Step(2);
+		Console.WriteLine(Base.instance != home ? "progress reset, game scene reloaded at wave {0}" : "game scene not reloaded (wave {0})", AppState.CurrentWave);
+	}
+
+	// scene 0, then the start menu, which nothing in the first scene loads: its loader would
+	public static void OpenMenu()
+	{
+		EngineHost.LoadScene(0);
+		EngineHost.Step(2);
+		EngineHost.LoadScene(1);
+		EngineHost.Step(2);
+	}
+
+	// the menu's Play button, then the game scene's first frames
+	public static void OpenGame()
+	{
+		Press("Play");
+		EngineHost.RunUntil(() => Application.loadedLevelName == "game", 600);
+		EngineHost.Step(2);
+	}
+
+	public static void Press(string button)
+	{
+		GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+	}
+
+	public static void Tap()
+	{
+		Input.SetMouseButton(0, true);
+		EngineHost.Step();
+		Input.SetMouseButton(0, false);
+		EngineHost.Step();
+	}
+
+	// a new player taps through the tutorial's first panels: the gun arrow, then "Next" lets the waves come
+	public static void PlayTutorialStart()
+	{
+		for (int i = 0; i < 200 && !AppState.tutorLetNextWave; i++)
+		{
+			if (GameObject.Find("TargetGun") != null) Press("TargetGun");
+			else if (GameObject.Find("Next") != null) Press("Next");
+			else Tap();
+		}
 	}
 }

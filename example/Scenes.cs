@@ -305,6 +305,7 @@ public static class Scenes
 		GameObject finish = Go("FinishGame", ui, false);
 		Label("FinishText", finish, "", 0);
 		Text score = Label("ScoreText", finish, "{0}", 0);
+		score.GetComponent<Vocabulary>().getLangOnEnable = false; // ScriptAction fills the score in
 
 		GameObject shot = Go("ScreenshotUI", ui);
 		Voc(shot, 2);

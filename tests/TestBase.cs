@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Assets.Source.Scripts.HelpTools;
 using UnityEngine;
 using Xunit;
@@ -9,9 +12,19 @@ using Xunit;
 // Each test starts from a reset engine, empty PlayerPrefs, an empty save folder and empty game stores.
 public abstract class TestBase : IDisposable
 {
+	static readonly Dictionary<FieldInfo, object> appStateDefaults = new Dictionary<FieldInfo, object>();
+
 	protected TestBase()
 	{
 		EngineHost.Reset();
+		// AppState's plain statics go back to the values they start with
+		foreach (FieldInfo f in typeof(AppState).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.IsLiteral || f.IsInitOnly) continue;
+			if (!appStateDefaults.ContainsKey(f)) appStateDefaults[f] = f.GetValue(null);
+			f.SetValue(null, appStateDefaults[f]);
+			if (f.GetValue(null) is IList list) list.Clear();
+		}
 		EngineHost.LogToConsole = false;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -19,14 +32,20 @@ public abstract class TestBase : IDisposable
 		TowersStore.Towers.Clear();
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
-		AppState.killedMonsters = 0;
-		AppState.CurrentWave = 0;
-		AppState.tutorLetNextWave = true;
+		Scenes.Register();
 	}
 
 	public void Dispose()
 	{
 		EngineHost.Reset();
+	}
+
+	// The start as the program runs it: first scene, start menu, Play; a returning player has done the tutorial.
+	protected static void StartGame(bool tutorialDone = true)
+	{
+		if (tutorialDone) PlayerPrefs.SetInt("Tutorial", 1);
+		Program.OpenMenu();
+		Program.OpenGame();
 	}
 
 	// A click as the player gives it: press, a frame, release, a frame.
