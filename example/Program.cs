@@ -39,15 +39,7 @@ public static class Program
 		}
 		Console.WriteLine("the base has fallen at wave {0} (frame {1})", wave, frame);
 		EngineHost.Step(60);
-		// the player taps through the finish panels (the share panel closes by its own button); the game starts anew
-		for (int i = 0; i < 100 && Base.instance == home; i++)
-		{
-			if (GameObject.Find("ScoreText") != null)
-				Console.WriteLine("finish panel, score: {0}", GameObject.Find("ScoreText").GetComponent<Text>().text);
-			if (GameObject.Find("SocialMenu") == null) Tap();
-			else { Press("Close"); EngineHost.Step(); }
-		}
-		EngineHost.Step(2);
+		Console.WriteLine("finish panel, score: {0}", TapThroughFinishPanels());
 		Console.WriteLine(Base.instance != home ? "progress reset, game scene reloaded at wave {0}" : "game scene not reloaded (wave {0})", AppState.CurrentWave);
 	}
 
@@ -66,6 +58,21 @@ public static class Program
 		Press("Play");
 		EngineHost.RunUntil(() => Application.loadedLevelName == "game", 600);
 		EngineHost.Step(2);
+	}
+
+	// the player taps through the finish panels (the share panel closes by its own button) until the game starts anew
+	public static string TapThroughFinishPanels()
+	{
+		Base home = Base.instance;
+		string score = null;
+		for (int i = 0; i < 100 && Base.instance == home; i++)
+		{
+			if (GameObject.Find("ScoreText") != null) score = GameObject.Find("ScoreText").GetComponent<Text>().text;
+			if (GameObject.Find("SocialMenu") == null) Tap();
+			else { Press("Close"); EngineHost.Step(); }
+		}
+		EngineHost.Step(2);
+		return score;
 	}
 
 	public static void Press(string button)

@@ -36,6 +36,15 @@ namespace UnityEngine
 
 		public static ILocalUser localUser { get { return user; } }
 
+		// a new session of the app (EngineHost.Reset): signed out, nothing reported
+		internal static void Reset()
+		{
+			user.authenticated = false;
+			reportedScores.Clear();
+			leaderboardUIShown = 0;
+			GooglePlayGames.PlayGamesPlatform.shownLeaderboards.Clear();
+		}
+
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
 			if (!user.authenticated)

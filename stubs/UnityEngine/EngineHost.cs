@@ -1,5 +1,6 @@
 // Stand-in engine host (not a Unity API): player loop, script callbacks, scene loading and resets for the stand-in engine.
 using System;
+using System.Threading;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,6 +18,21 @@ namespace UnityEngine
 		internal static readonly List<Camera> cameras = new List<Camera>();
 		static readonly List<Object> toDestroy = new List<Object>();
 		static readonly List<(Object obj, double due)> delayed = new List<(Object, double)>();
+		// threads a script starts (SaveLoad's save) carry the frame's execution context; each runs to its end
+		// before the next frame, so a run repeats exactly and no thread outlives the scene it reads
+		static readonly HashSet<Thread> workers = new HashSet<Thread>();
+		static readonly AsyncLocal<object> frameFlow = new AsyncLocal<object>(change =>
+		{
+			Thread t = Thread.CurrentThread;
+			if (!change.ThreadContextChanged || t.IsThreadPoolThread || t.IsBackground) return;
+			lock (workers) if (change.CurrentValue != null) workers.Add(t);
+		});
+		static void JoinWorkers()
+		{
+			Thread[] list;
+			lock (workers) { list = new Thread[workers.Count]; workers.CopyTo(list); workers.Clear(); }
+			foreach (Thread t in list) if (t != Thread.CurrentThread) t.Join(10000);
+		}
 		// plug-in callbacks that arrive on a later frame, as a service's answer does
 		internal static readonly List<Action> later = new List<Action>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
@@ -93,6 +109,7 @@ namespace UnityEngine
 		{
 			if (InFrame) throw new InvalidOperationException("EngineHost.Step called during a frame");
 			InFrame = true;
+			frameFlow.Value = workers;
 			Time.BeginFrame();
 			try
 			{
@@ -128,7 +145,7 @@ namespace UnityEngine
 					foreach (Object o in list) DestroyNow(o);
 				}
 			}
-			finally { InFrame = false; }
+			finally { InFrame = false; JoinWorkers(); }
 			if (pendingLoad != null) { Scene p = pendingLoad; pendingLoad = null; DoLoad(p); }
 			Time.EndFrame();
 			Input.EndFrame();
@@ -142,6 +159,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			if (InFrame) throw new InvalidOperationException("EngineHost.Reset called during a frame");
+			JoinWorkers();
 			foreach (GameObject g in objects)
 			{
 				g.destroyed = true;
@@ -164,6 +182,8 @@ namespace UnityEngine
 			Screen.Reset();
 			PlayerPrefs.Wipe();
 			Application.Reset();
+			Social.Reset();
+			AndroidJavaObject.staticCalls.Clear();
 			PlayerPrefs.Wipe();
 			lock (Logs) Logs.Clear();
 		}

@@ -1,0 +1,83 @@
+using Assets.Source.Scripts.HelpTools;
+using UnityEngine;
+using UnityEngine.UI;
+using Utils.Misc;
+using Xunit;
+
+// The start and the game loop as the program runs them: scenes built by example/, frames stepped, buttons pressed.
+public class GameTests : TestBase
+{
+	[Fact]
+	public void FirstSceneServicesLiveOnAndPlayOpensTheGame()
+	{
+		Program.OpenMenu();
+		Assert.Equal("start_menu", Application.loadedLevelName);
+		Assert.NotNull(GameObject.Find("GAv3"));
+		Assert.NotNull(GameObject.Find("StoreManager"));
+		Assert.NotNull(AppState.GSScr);
+
+		Program.OpenGame();
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.NotNull(GameObject.Find("GAv3"));
+		Assert.NotNull(Base.instance);
+	}
+
+	[Fact]
+	public void WavesOfCreepsAreShotPayExperienceAndHurtTheBase()
+	{
+		StartGame();
+		gPlayer player = GameObject.Find("gPlayer").GetComponent<gPlayer>();
+		bool starShown = false;
+		Assert.True(EngineHost.RunUntil(() =>
+		{
+			starShown |= GameObject.Find("Star(Clone)") != null;
+			return Base.instance.health < 100 && AppState.CurrentWave >= 3;
+		}, 20000));
+
+		Assert.True(AppState.killedMonsters > 0);
+		Assert.True(player.experience.balance > 0);
+		Assert.True(starShown);
+		Assert.Equal(AppState.CurrentWave, PlayerPrefs.GetInt("WaveNumber"));
+		Assert.True(UnCrack.GetInt("WaveNumberSave") >= 2);
+		Assert.Equal(4, TowersStore.Towers.Count);
+	}
+
+	[Fact]
+	public void FromWaveThirtyHungerWalksToTheBaseAndBodiesHaveChanged()
+	{
+		UnCrack.SetInt("WaveNumberSave", 36);
+		StartGame();
+		GameObject hunger = null;
+		Assert.True(EngineHost.RunUntil(() => (hunger = GameObject.Find("Hunger(Clone)")) != null, 2000));
+		Assert.Equal(36, AppState.CurrentWave);
+		Assert.True(MiscFunctions.GetChild(GameObject.Find("HellDog(Clone)").transform, "HellDog_03").gameObject.activeSelf);
+
+		Vector3 start = hunger.transform.position;
+		Assert.True(EngineHost.RunUntil(() => !hunger.activeSelf || Vector3.Distance(hunger.transform.position, start) > 1f, 2000));
+	}
+
+	[Fact]
+	public void DefeatPostsTheScoreShowsThePanelsAndStartsAnew()
+	{
+		UnCrack.SetInt("LeaderBoardActive", 1);
+		StartGame();
+		EngineHost.RunUntil(() => AppState.CurrentWave >= 2, 5000);
+		int wave = PlayerPrefs.GetInt("WaveNumber"), saved = UnCrack.GetInt("WaveNumberSave");
+		Base home = Base.instance;
+		home.SendMessage("SetDamage", new Message(null, new Damage(1000)));
+		EngineHost.Step(60);
+
+		Assert.NotNull(AppState.screenShot);
+		Assert.All(TowersStore.Towers, t => Assert.False(t.activeSelf));
+		Assert.Equal(new long[] { saved }, UnityEngine.Social.reportedScores["LEADERBOARD_ID_SURVIVORS_WAVE"]);
+		float kept = UnCrack.GetFloat("Experiance");
+		Assert.Equal("Your score: " + 10 * wave, Program.TapThroughFinishPanels());
+
+		Assert.NotSame(home, Base.instance);
+		Assert.Equal(1, AppState.NumOfDefeats);
+		Assert.Equal(1, PlayerPrefs.GetInt("Tutorial"));
+		Assert.Equal(1, AppState.CurrentWave);
+		Assert.Equal(kept + 10f * wave, GameObject.Find("gPlayer").GetComponent<gPlayer>().experience.balance, 2);
+		Assert.Equal(0, PlayerPrefs.GetInt("BonusEx"));
+	}
+}
