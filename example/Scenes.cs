@@ -94,9 +94,9 @@ public static class Scenes
 
 		GameObject nano = Go("NanoStore", ui, false);
 		StoreManagerProxy proxy = nano.AddComponent<StoreManagerProxy>();
-		Btn("Buy5", nano, () => proxy.Buy5nm());
-		Btn("Buy15", nano, () => proxy.Buy15nm());
-		Btn("Buy60", nano, () => proxy.Buy60nm());
+		Btn("Buy100", nano, () => proxy.Buy100nm());
+		Btn("Buy200", nano, () => proxy.Buy200nm());
+		Btn("Buy300", nano, () => proxy.Buy300nm());
 		Btn("NoAds", nano, () => proxy.BuyNoAds());
 		Btn("NanoStoreButton", ui, () => menu.Switch(nano));
 
@@ -198,7 +198,7 @@ public static class Scenes
 		shop.AddComponent<ResetPositionOnDisable>();
 		shop.AddComponent<SaveInfo>().InfoToSend = "Shop";
 		StoreManagerProxy proxy = shop.AddComponent<StoreManagerProxy>();
-		Btn("BuyNano", shop, () => proxy.Buy5nm());
+		Btn("BuyNano", shop, () => proxy.Buy100nm());
 		var shopButtons = new ShopButton[TowerNames.Length];
 		for (int i = 0; i < TowerNames.Length; i++)
 		{
