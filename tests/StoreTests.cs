@@ -1,0 +1,156 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using Assets.Source.Scripts.StoreTools;
+using ChartboostSDK;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+// The nanometal store (J12) and the rewarded video (J13), as the start builds them.
+public class StoreTests : TestBase
+{
+	public StoreTests()
+	{
+		// the plug-ins' statics outlive the engine reset: a fresh process would start with none of them
+		ClearStatics(typeof(Chartboost));
+		ClearStatics(typeof(StoreEvents));
+		typeof(StoreManager).GetProperty("isInitialized").SetValue(null, false);
+		SoomlaStore.MarketPaidForTests = false;
+		// no wave comes, so no save thread (SaveLoad.SaveGame) outlives a test
+		AppState.tutorLetNextWave = false;
+	}
+
+	static void ClearStatics(Type type)
+	{
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+		{
+			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+			else if (f.GetValue(null) is IEnumerable set && !(set is string)) f.FieldType.GetMethod("Clear").Invoke(set, null);
+		}
+	}
+
+	static gPlayer Player { get { return GameObject.Find("gPlayer").GetComponent<gPlayer>(); } }
+
+	[Fact]
+	public void J12_StoreStartsInTheFirstSceneAndTheShopsBuyAnswersUnpaid()
+	{
+		StartGame();
+		Assert.True(StoreManager.isInitialized);
+		Assert.Same(GameObject.Find("StoreManager").GetComponent<StoreManager>(), AppState.storeManager);
+
+		Program.Press("MenuButton");
+		EngineHost.Step();
+		StoreManagerProxy proxy = GameObject.Find("Shop").GetComponent<StoreManagerProxy>();
+		proxy.GiveNanometals(3);
+		Program.Press("BuyNano");
+		proxy.BuyNoAds();
+		EngineHost.Step();
+		Assert.Contains(EngineHost.Logs, l => l.message.Contains("nanometals_100 not paid"));
+		Assert.Equal(3, proxy.GetNanometalBalance());
+		Assert.Equal(3f, Player.nanometals.balance);
+		Assert.False(AppState.noAds);
+	}
+
+	[Fact]
+	public void J13_ChartboostVideoPausesThePlayAndPaysOneNanometal()
+	{
+		StartGame();
+		EngineHost.Step();
+		Assert.NotNull(GameObject.Find("Free"));
+		Assert.Null(GameObject.Find("FreeLock"));
+
+		Program.Press("Free");
+		Assert.True(AppState.showingUnityAds);
+		Assert.True(AppState.VideoAdMode);
+		EngineHost.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(0f, Player.nanometals.balance);
+
+		Assert.True(EngineHost.RunUntil(() => !AppState.showingUnityAds, 60));
+		Assert.Equal(1f, Player.nanometals.balance);
+		EngineHost.Step();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.NotNull(GameObject.Find("Free"));
+
+		GameObject.Find("VideoPanel").SetActive(false);
+		Assert.False(AppState.VideoAdMode);
+	}
+
+	[Fact]
+	public void NanometalsAreTheStoresBalanceForGiveTakeWalletsAndInvoices()
+	{
+		StartGame();
+		Program.Press("MenuButton");
+		EngineHost.Step();
+		StoreManagerProxy proxy = GameObject.Find("Shop").GetComponent<StoreManagerProxy>();
+		gPlayer player = Player;
+
+		proxy.GiveNanometals(5);
+		proxy.TakeNanometals(2);
+		Assert.Equal(3, proxy.GetNanometalBalance());
+		player.SendMessage("SetBalance", new Message(null, new Sum(2f, Currency.Nanometal)));
+		Assert.Equal(5, proxy.GetNanometalBalance());
+		Assert.Equal(0f, player.experience.balance);
+
+		// an invoice in nanometals is declined when the store's balance is short, else paid from it
+		var dear = new Invoice(1, null, 6f, Currency.Nanometal, InvoiceType.Boost);
+		var cheap = new Invoice(2, null, 4f, Currency.Nanometal, InvoiceType.Boost);
+		GameObject sender = new GameObject("Buyer");
+		player.SendMessage("AcceptInvoice", new Message(sender, dear));
+		player.SendMessage("AcceptInvoice", new Message(sender, cheap));
+		Assert.False(dear.accepted);
+		Assert.True(cheap.accepted);
+		Assert.Equal(1, proxy.GetNanometalBalance());
+		Assert.Equal(1f, new CloudData().Nanometals);
+	}
+
+	[Fact]
+	public void PaidMarketCreditsEachMenuPackAndTheNoAdsGoodOnce()
+	{
+		Program.OpenMenu();
+		Program.Press("NanoStoreButton");
+		EngineHost.Step();
+		SoomlaStore.MarketPaidForTests = true;
+		try
+		{
+			foreach (string b in new[] { "Buy100", "Buy200", "Buy300", "NoAds", "NoAds" }) Program.Press(b);
+		}
+		finally { SoomlaStore.MarketPaidForTests = false; }
+		StoreManager sm = AppState.storeManager;
+		Assert.Equal(600, sm.getNanometalBalance());
+		Assert.Equal(1, sm.getNoAds());
+		Assert.True(AppState.noAds);
+		Assert.True(new CloudData().NoAds);
+	}
+
+	[Fact]
+	public void NoCachedVideoKeepsTheLockAndUnityAdsFinishedPaysOneNanometal()
+	{
+		StartGame();
+		UnityAds hud = GameObject.Find("HUD").GetComponent<UnityAds>();
+		ClearStatics(typeof(Chartboost));
+		EngineHost.Step();
+		Assert.Null(GameObject.Find("Free"));
+		Assert.NotNull(GameObject.Find("FreeLock"));
+		hud.getNm();
+		Assert.False(AppState.showingUnityAds);
+		Assert.Equal(0f, Player.nanometals.balance);
+
+		// a scene whose UnityAds has UseChartboost off
+		GameObject holder = new GameObject("UnityAdsVideo");
+		holder.SetActive(false);
+		UnityAds ads = holder.AddComponent<UnityAds>();
+		ads.UseChartboost = false;
+		ads.player = Player;
+		ads.freeButton = new GameObject("Free2");
+		ads.freeButtonLock = new GameObject("FreeLock2");
+		holder.SetActive(true);
+		EngineHost.Step();
+		Assert.True(ads.isReady);
+		Assert.Null(GameObject.Find("FreeLock2"));
+		ads.getNm();
+		Assert.False(AppState.showingUnityAds);
+		Assert.Equal(1f, Player.nanometals.balance);
+	}
+}
