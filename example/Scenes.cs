@@ -231,7 +231,8 @@ public static class Scenes
 		reset.AddComponent<BoostResetSkill>().time = 5;
 		reset.AddComponent<Button>().onClick.AddListener(() => resetBuy.Buy());
 		shopStore.skillButtons = new[] { heal, reset };
-		Btn("CloseShop", shop, () => menu.Switch(shop), () => controls.PlayPause(), () => menu.EnableTouchControl());
+		Btn("CloseShop", shop, () => menu.Switch(shop), () => controls.PlayPause(), () => menu.EnableTouchControl(),
+			() => GameObject.Find("Tutorial").GetComponent<Tutorial>().ActionAfterShop());
 
 		GameObject manager = Go("GameManager");
 		SaveLoad save = manager.AddComponent<SaveLoad>();
