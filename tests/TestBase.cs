@@ -32,6 +32,7 @@ public abstract class TestBase : IDisposable
 		TowersStore.Towers.Clear();
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
+		CamController.active = true;
 		Scenes.Register();
 	}
 
