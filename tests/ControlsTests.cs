@@ -18,29 +18,12 @@ public class ControlsTests : TestBase
 		return shop.FindChild(button).FindChild(LockIcons.LOCK_NAME).gameObject.activeSelf;
 	}
 
-	// StartGame, with the save after each wave (SaveLoad.SaveGame, on a thread of its own that outlives a short
-	// test and meets a reset engine) switched off before the first wave; saving is not these jobs'
-	static void StartGameUnsaved(bool tutorialDone = true)
-	{
-		if (tutorialDone) PlayerPrefs.SetInt("Tutorial", 1);
-		Program.OpenMenu();
-		PlayUnsaved();
-	}
-
-	static void PlayUnsaved()
-	{
-		Program.Press("Play");
-		EngineHost.RunUntil(() => Application.loadedLevelName == "game", 600);
-		GameObject.Find("GameManager").GetComponent<ParamsSaverAfterWave>().enabled = false;
-		EngineHost.Step(2);
-	}
-
 	static void Escape() { Input.PressKey(KeyCode.Escape); EngineHost.Step(); }
 
 	[Fact]
 	public void J7_TutorialQueuesPanelsHoldsTheWaveThenShowsArrowsAndUnlocks()
 	{
-		StartGameUnsaved(false);
+		StartGame(false);
 		Assert.True(Shown("dp1"));
 		Assert.False(AppState.tutorLetNextWave);
 		foreach (string b in new[] { "Pvo", "Oil", "Grenade", "Toxic", "Nano", "Tank", "Structure", "Rocket" })
@@ -89,7 +72,7 @@ public class ControlsTests : TestBase
 	[Fact]
 	public void J8_BackKeyPausesWithTheExitDialogPopupsResumeSpeedUpVolumesTooltipAndScenes()
 	{
-		StartGameUnsaved();
+		StartGame();
 		Escape();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Shown("ExitPanel"));
@@ -175,7 +158,7 @@ public class ControlsTests : TestBase
 	[Fact]
 	public void J22_ClicksSwitchDragAndWheelMoveTheCameraBarsIconsAndLatticeFollow()
 	{
-		StartGameUnsaved();
+		StartGame();
 		Camera cam = Camera.main;
 		GameObject gun = TowerAt(3, 3);
 		Heard heard = gun.AddComponent<Heard>();
@@ -233,7 +216,7 @@ public class ControlsTests : TestBase
 	[Fact]
 	public void TutorialQueuesTheDefeatPanelsInOrderAndTheSharePanelWaitsForItsButton()
 	{
-		StartGameUnsaved();
+		StartGame();
 		Tutorial tutorial = GameObject.Find("Tutorial").GetComponent<Tutorial>();
 		AppState.nAwards = 3; // no reward to offer: no time asked of the network
 		foreach (int defeat in new[] { 0, 1 })
@@ -277,7 +260,7 @@ public class ControlsTests : TestBase
 
 		// the game: paused with the pause menu and no popup, the key leaves it alone
 		PlayerPrefs.SetInt("Tutorial", 1);
-		PlayUnsaved();
+		Program.OpenGame();
 		Program.Press("PauseButton");
 		Escape();
 		Assert.True(Shown("PauseMenu") && !Shown("ExitPanel"));
