@@ -10,6 +10,10 @@ public static class Program
 		int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 60 * 60 * 30;
 		EngineHost.LogToConsole = args.Length > 1;
 		Scenes.Register();
+		// the time server the defeat's share panel asks (TimeFunctions.NetTime): a stand-in on this machine
+		NtpServer ntp = new NtpServer();
+		TimeFunctions.NtpHost = "127.0.0.1";
+		TimeFunctions.NtpPort = ntp.Port;
 		OpenMenu();
 		Console.WriteLine("start menu loaded; pressing Play");
 		OpenGame();

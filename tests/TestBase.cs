@@ -33,6 +33,10 @@ public abstract class TestBase : IDisposable
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
 		Scenes.Register();
+		// no test reaches outside: the time server and the VK API are on this machine, where only a test's own stand-ins answer
+		TimeFunctions.NtpHost = "127.0.0.1";
+		TimeFunctions.NtpPort = 9;
+		VkSocial.ApiAddress = "http://127.0.0.1:9/method/";
 	}
 
 	public void Dispose()
