@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using com.playGenesis.VkUnityPlugin;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Sharing (J15), the rate invitation (J16), the daily entry banner (J17) and the push reminder (J18).
+public class SocialTests : TestBase
+{
+	// receives what ObtainTime sends to its own object
+	class BannerSpy : MonoBehaviour
+	{
+		public readonly List<int> counts = new List<int>();
+		void ShowBanner(int entries) { counts.Add(entries); }
+	}
+
+	static int Nano() { return AppState.storeManager.getNanometalBalance(); }
+
+	// a quiet field: no wave comes out, so the save thread a wave starts (SaveLoad.SaveGame) never outlives a test
+	static void StartQuietGame()
+	{
+		AppState.tutorLetNextWave = false;
+		StartGame();
+	}
+
+	static string Editor() { return GameObject.Find("MessageText").GetComponent<InputField>().text; }
+
+	static void UseTimeServer(int port)
+	{
+		TimeFunctions.NtpHost = "127.0.0.1";
+		TimeFunctions.NtpPort = port;
+	}
+
+	// a port where no time server answers
+	static int SilentPort()
+	{
+		using (var gone = new NtpServer()) return gone.Port;
+	}
+
+	// the base falls; after a player's first defeat the share panel is the first one shown
+	static void Defeat()
+	{
+		AppState.NumOfDefeats = 1;
+		Base.instance.health = 0;
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("SocialMenu") != null, 300));
+	}
+
+	[Fact]
+	public void ShareButtonsPostOnVkFacebookAndTwitterAndPayANanometalEach()
+	{
+		using var vk = new VkApiServer();
+		using var ntp = new NtpServer();
+		VkSocial.ApiAddress = vk.Address;
+		UseTimeServer(ntp.Port);
+		StartQuietGame();
+		int nano = Nano();
+		foreach (string net in new[] { "VK", "Facebook", "Twitter" })
+		{
+			Defeat();
+			Assert.Equal("Share your result and get 1 nanometal!", GameObject.Find("Description").GetComponent<Text>().text);
+			Program.Press(net);
+			string text = Editor();
+			Assert.StartsWith("I held out for ", text);
+			Program.Press("Post");
+			Assert.True(EngineHost.RunUntil(() => Nano() == nano + 1, 300));
+			nano++;
+			Assert.NotNull(GameObject.Find("MessageSent"));
+			if (net == "VK")
+			{
+				Assert.Equal(text, vk.posts.Single().message);
+				Assert.Equal("YOUR_VK_PHOTO_ATTACHMENT", vk.posts.Single().attachments);
+			}
+			else
+				Assert.Contains((net == "Facebook" ? "&description=" : "?text=") + WWW.EscapeURL(text), Application.openedUrls.Last());
+			// the player taps through the finish panel; the game starts anew
+			Base home = Base.instance;
+			for (int i = 0; i < 20 && Base.instance == home; i++) Program.Tap();
+			EngineHost.Step();
+		}
+		Assert.StartsWith("https://www.facebook.com/dialog/feed?", Application.openedUrls[0]);
+		Assert.StartsWith("http://twitter.com/intent/tweet?", Application.openedUrls[1]);
+
+		// ScreenshotUI: the screenshot goes up to VK's upload server, is saved, and the post carries it
+		Program.Press("PauseButton");
+		Program.Press("ScreenshotVK");
+		Assert.Equal("Post to VK", GameObject.Find("Title").GetComponent<Text>().text);
+		GameObject.Find("MessageText").GetComponent<InputField>().text = "My base";
+		Program.Press("Post");
+		Assert.True(EngineHost.RunUntil(() => vk.posts.Count == 2, 300));
+		VkApiServer.Photo photo = vk.photos.Single();
+		Assert.Equal(AppState.screenShot.EncodeToPNG(), photo.data);
+		Assert.Equal("My base", vk.posts[1].message);
+		Assert.Equal(photo.id.ToString(), vk.posts[1].attachments);
+		Program.Press("ScreenshotFB");
+		Assert.Equal("Post to Facebook", GameObject.Find("Title").GetComponent<Text>().text);
+		Program.Press("Post");
+		Assert.Contains("&description=My+base&", Application.openedUrls.Last());
+	}
+
+	[Fact]
+	public void RateInvitationShowsFromTheWaveOnlineUntilDeniedOrRatedAndAfterTheReminderDate()
+	{
+		Func<bool> invited = () =>
+		{
+			EngineHost.LoadScene("start_menu");
+			EngineHost.Step();
+			return GameObject.Find("ScoreInvitator_Google") != null;
+		};
+		Program.OpenMenu();
+		Assert.Null(GameObject.Find("ScoreInvitator_Google"));
+		UnCrack.SetInt("WaveNumberSave", 65);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Assert.False(invited());
+		Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		Assert.True(invited());
+
+		Program.Press("Later");
+		Assert.Null(GameObject.Find("ScoreInvitator_Google"));
+		DateTime remind = DateTime.Parse(PlayerPrefs.GetString("NextReminderDate"), DateTimeFormatInfo.InvariantInfo);
+		Assert.Equal(DateTime.Now.Date.AddDays(3), remind.Date);
+		Assert.False(invited());
+		PlayerPrefs.SetString("NextReminderDate", DateTime.Now.ToString("G", DateTimeFormatInfo.InvariantInfo));
+		Assert.True(invited());
+
+		Program.Press("Go");
+		Assert.Equal("https://play.google.com/store/apps/details?id=com.example.towerdefense", Application.openedUrls.Single());
+		Assert.False(invited());
+
+		// an earlier wave with the invitation's wave once passed; Deny ends it too
+		PlayerPrefs.DeleteKey("ScoreInvitationPassed");
+		PlayerPrefs.DeleteKey("NextReminderDate");
+		UnCrack.SetInt("WaveNumberSave", 10);
+		Assert.False(invited());
+		PlayerPrefs.SetInt("WaveToAskForStarsPassed", 1);
+		Assert.True(invited());
+		Program.Press("Deny");
+		Assert.False(invited());
+	}
+
+	[Fact]
+	public void DailyEntryBannerCountsTheFirstEntryAndEachNewDayOnce()
+	{
+		using var ntp = new NtpServer();
+		UseTimeServer(ntp.Port);
+		Program.OpenMenu();
+		ObtainTime time = GameObject.Find("ObtainTime").GetComponent<ObtainTime>();
+		BannerSpy banner = time.gameObject.AddComponent<BannerSpy>();
+		string today = DateTime.UtcNow.ToString("d"), yesterday = DateTime.UtcNow.AddDays(-1).ToString("d");
+
+		time.StartCoroutine(time.CheckTime());
+		Assert.Equal(new[] { 1 }, banner.counts);
+		Assert.Equal(today, PlayerPrefs.GetString("LastEntry"));
+		Assert.Equal(today, PlayerPrefs.GetString("Entries"));
+		time.StartCoroutine(time.CheckTime());
+		Assert.Equal(new[] { 1 }, banner.counts);
+		Assert.Equal(today, PlayerPrefs.GetString("Entries"));
+
+		PlayerPrefs.SetString("LastEntry", yesterday);
+		PlayerPrefs.SetString("Entries", yesterday);
+		time.StartCoroutine(time.CheckTime());
+		Assert.Equal(new[] { 1, 2 }, banner.counts);
+		Assert.Equal(yesterday + ";" + today, PlayerPrefs.GetString("Entries"));
+	}
+
+	[Fact]
+	public void PushReminderIsScheduledForTheConfiguredDayAndTimeWithTheLocalisedMessage()
+	{
+		AndroidJavaObject.staticCalls.Clear();
+		Program.OpenMenu();
+		KeyValuePair<string, object[]> call = AndroidJavaObject.staticCalls.Single();
+		Assert.Equal("com.zeljkosassets.notifications.Notifier.sendNotification", call.Key);
+		Assert.Equal(new object[] { "", "Endless TD - Savior of the Humanity", "The monsters are back! Defend the base!" }, call.Value.Take(3));
+		int seconds = (int)call.Value[3];
+		Assert.InRange(seconds, 1, 7 * 24 * 3600);
+		// the default day and time: Friday, 00:00:00
+		DateTime due = DateTime.Now.AddSeconds(seconds + 30);
+		Assert.Equal(DayOfWeek.Friday, due.DayOfWeek);
+		Assert.InRange(due.TimeOfDay, TimeSpan.Zero, TimeSpan.FromMinutes(1));
+	}
+
+	// rules ---------------------------------------------------------------
+
+	[Fact]
+	public void CheckNanoPaysThreeADayHidesTheIconsAndStartsAgainADayLater()
+	{
+		StartQuietGame();
+		GameObject panel = UnityEngine.Object.FindObjectOfType<Tutorial>().ShareInSocial;
+		panel.SetActive(true);   // as the defeat shows it
+		GameObject[] icons = new[] { "VK", "Facebook", "Twitter" }.Select(n => GameObject.Find(n).transform.Find("NanoIcon").gameObject).ToArray();
+		int nano = Nano();
+		for (int i = 0; i < 4; i++)
+		{
+			Program.Press(i % 2 == 0 ? "Twitter" : "Facebook");
+			Program.Press("Post");
+		}
+		Assert.Equal(nano + 3, Nano());
+		Assert.Equal(3, AppState.nAwards);
+		Assert.True(AppState.bNanoWait);
+		Assert.All(icons, icon => Assert.False(icon.activeSelf));
+
+		// the last paid post 23 hours back: still nothing; 25 hours back: a new day's count
+		AppState.LastNano = DateTime.Now.AddHours(-23).ToString("G", DateTimeFormatInfo.InvariantInfo);
+		Program.Press("Facebook");
+		Program.Press("Post");
+		Assert.Equal(nano + 3, Nano());
+		AppState.LastNano = DateTime.Now.AddHours(-25).ToString("G", DateTimeFormatInfo.InvariantInfo);
+		Program.Press("Twitter");
+		Program.Press("Post");
+		Assert.Equal(nano + 4, Nano());
+		Assert.Equal(1, AppState.nAwards);
+		Assert.False(AppState.bNanoWait);
+		Assert.All(icons, icon => Assert.True(icon.activeSelf));
+	}
+
+	[Fact]
+	public void NetTimeIsWrongWithoutAnAnswerAndTheSharePanelThenPromisesNoReward()
+	{
+		UseTimeServer(SilentPort());
+		Assert.Equal("_WRONG", TimeFunctions.NetTime);
+		StartQuietGame();
+		Defeat();
+		Assert.Equal("Share your result with your friends!", GameObject.Find("Description").GetComponent<Text>().text);
+		Assert.Null(AppState.TimeStamp);
+		Assert.False(AppState.bShowNano);
+	}
+
+	[Fact]
+	public void ObtainTimeStartsTheListAgainWhenFullAndRetriesUntilTheTimeServerAnswers()
+	{
+		int port = SilentPort();
+		UseTimeServer(port);
+		Program.OpenMenu();
+		ObtainTime time = GameObject.Find("ObtainTime").GetComponent<ObtainTime>();
+		BannerSpy banner = time.gameObject.AddComponent<BannerSpy>();
+
+		// offline: retried every WaitBeforeNewAttempt, nothing recorded meanwhile
+		time.StartCoroutine(time.CheckTime());
+		EngineHost.Step(60 * 7);
+		Assert.Empty(banner.counts);
+		Assert.Equal("", PlayerPrefs.GetString("Entries"));
+		using (new NtpServer(port))
+		{
+			EngineHost.Step(60 * 3);
+			Assert.Equal(new[] { 1 }, banner.counts);
+		}
+
+		// a full list (MaxNumOfEntries) starts again with today's entry
+		string[] week = Enumerable.Range(1, 7).Select(d => DateTime.UtcNow.AddDays(-d).ToString("d")).Reverse().ToArray();
+		PlayerPrefs.SetString("Entries", string.Join(";", week));
+		PlayerPrefs.SetString("LastEntry", week[6]);
+		using (new NtpServer(port))
+			time.StartCoroutine(time.CheckTime());
+		Assert.Equal(new[] { 1, 1 }, banner.counts);
+		Assert.Equal(DateTime.UtcNow.ToString("d"), PlayerPrefs.GetString("Entries"));
+
+		// after MaxNumOfAttempts failures it gives up with nothing recorded
+		PlayerPrefs.SetString("LastEntry", week[5]);
+		time.StartCoroutine(time.CheckTime());
+		EngineHost.Step(60 * 3 * 21);
+		using (new NtpServer(port))
+			EngineHost.Step(60 * 4);
+		Assert.Equal(new[] { 1, 1 }, banner.counts);
+		Assert.Equal(week[5], PlayerPrefs.GetString("LastEntry"));
+	}
+}
