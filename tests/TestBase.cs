@@ -32,6 +32,7 @@ public abstract class TestBase : IDisposable
 		TowersStore.Towers.Clear();
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
+		((IList)typeof(Shop).GetField("_totalBuyCounters", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		Scenes.Register();
 	}
 
