@@ -33,6 +33,7 @@ public abstract class TestBase : IDisposable
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
 		CamController.active = true;
+		((IList)typeof(Shop).GetField("_totalBuyCounters", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		Scenes.Register();
 		// no test reaches outside: the time server and the VK API are on this machine, where only a test's own stand-ins answer
 		TimeFunctions.NtpHost = "127.0.0.1";
