@@ -185,7 +185,9 @@ public class AlphaObj
 
 				Obj.bBadObject = true; 
 
-				return;
+				AlphaObjects.RemoveAt(i);
+
+				continue;
 			}
 
          if (!Obj.bBadObject)
