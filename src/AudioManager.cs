@@ -16,6 +16,7 @@ public class AudioManager : MonoBehaviour
   void Start()
   {
     _volume = AppState.musicVolume;
+    Audio.volume = _volume;
   }
 
   void Update()
