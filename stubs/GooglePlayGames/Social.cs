@@ -35,6 +35,7 @@ namespace UnityEngine
 		public static int leaderboardUIShown;
 
 		public static ILocalUser localUser { get { return user; } }
+		internal static void Reset() { user.authenticated = false; reportedScores.Clear(); leaderboardUIShown = 0; }
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{

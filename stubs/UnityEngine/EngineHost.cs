@@ -164,6 +164,7 @@ namespace UnityEngine
 			Screen.Reset();
 			PlayerPrefs.Wipe();
 			Application.Reset();
+			Social.Reset();
 			PlayerPrefs.Wipe();
 			lock (Logs) Logs.Clear();
 		}
