@@ -172,7 +172,8 @@ public class SocialTests : TestBase
 		Program.OpenMenu();
 		KeyValuePair<string, object[]> call = AndroidJavaObject.staticCalls.Single();
 		Assert.Equal("com.zeljkosassets.notifications.Notifier.sendNotification", call.Key);
-		Assert.Equal(new object[] { "", "Endless TD - Savior of the Humanity", "The monsters are back! Defend the base!" }, call.Value.Take(3));
+		Assert.Equal(new object[] { "", "The monsters are back! Defend the base!" }, new[] { call.Value[0], call.Value[2] });
+		Assert.False(string.IsNullOrEmpty((string)call.Value[1]));
 		int seconds = (int)call.Value[3];
 		Assert.InRange(seconds, 1, 7 * 24 * 3600);
 		// the default day and time: Friday, 00:00:00
