@@ -32,6 +32,9 @@ public abstract class TestBase : IDisposable
 		TowersStore.Towers.Clear();
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
+		// the Google Play stand-in keeps its sign-in and records in statics
+		Social.ResetForTests();
+		GooglePlayGames.PlayGamesPlatform.shownLeaderboards.Clear();
 		Scenes.Register();
 	}
 

@@ -1,4 +1,5 @@
-// Stand-in for Google Play Games' saved games API (plug-in not available here); saves are files under persistentDataPath.
+// Stand-in for Google Play Games' saved games API (plug-in not available here); saves are files under persistentDataPath,
+// and every answer comes on a later frame of the game thread, whichever thread asked.
 using System;
 using System.IO;
 using UnityEngine;
@@ -92,6 +93,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		public void OpenWithManualConflictResolution(string filename, DataSource source, bool prefetchDataOnConflict,
 			ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
 		{
+			EngineHost.Later(() => Open(filename, source, prefetchDataOnConflict, conflictCallback, completedCallback));
+		}
+
+		private void Open(string filename, DataSource source, bool prefetchDataOnConflict,
+			ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
+		{
 			string main = MainPath(filename), conflict = ConflictPath(filename);
 			if (!File.Exists(main)) Write(main, TimeSpan.Zero, new byte[0]);
 			byte[] data;
@@ -108,25 +115,31 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			{
 				if (chosen == unmerged) Write(main, unmerged.TotalTimePlayed, unmergedData);
 				File.Delete(conflict);
-				OpenWithManualConflictResolution(filename, source, prefetchDataOnConflict, conflictCallback, completedCallback);
+				Open(filename, source, prefetchDataOnConflict, conflictCallback, completedCallback);
 			};
 			conflictCallback(resolver, original, prefetchDataOnConflict ? data : null, unmerged, prefetchDataOnConflict ? unmergedData : null);
 		}
 
 		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
 		{
-			byte[] data;
-			Read(metadata.Filename, ((Metadata)metadata).Path, out data);
-			completedCallback(SavedGameRequestStatus.Success, data);
+			EngineHost.Later(() =>
+			{
+				byte[] data;
+				Read(metadata.Filename, ((Metadata)metadata).Path, out data);
+				completedCallback(SavedGameRequestStatus.Success, data);
+			});
 		}
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
 			Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
-			string main = MainPath(metadata.Filename);
-			Write(main, updateForMetadata.UpdatedPlayedTime ?? metadata.TotalTimePlayed, updatedBinaryData);
-			byte[] data;
-			callback(SavedGameRequestStatus.Success, Read(metadata.Filename, main, out data));
+			EngineHost.Later(() =>
+			{
+				string main = MainPath(metadata.Filename);
+				Write(main, updateForMetadata.UpdatedPlayedTime ?? metadata.TotalTimePlayed, updatedBinaryData);
+				byte[] data;
+				callback(SavedGameRequestStatus.Success, Read(metadata.Filename, main, out data));
+			});
 		}
 	}
 }

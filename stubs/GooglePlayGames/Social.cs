@@ -21,7 +21,7 @@ namespace UnityEngine
 			public bool authenticated { get; set; }
 			public void Authenticate(Action<bool> callback)
 			{
-				EngineHost.later.Add(() =>
+				EngineHost.Later(() =>
 				{
 					authenticated = true;
 					Debug.Log("Social: local user signed in");
@@ -35,6 +35,14 @@ namespace UnityEngine
 		public static int leaderboardUIShown;
 
 		public static ILocalUser localUser { get { return user; } }
+
+		// Test code alone calls this: the user signed out, no scores reported, no UI shown.
+		public static void ResetForTests()
+		{
+			user.authenticated = false;
+			reportedScores.Clear();
+			leaderboardUIShown = 0;
+		}
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{

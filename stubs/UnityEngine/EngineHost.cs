@@ -19,6 +19,15 @@ namespace UnityEngine
 		static readonly List<(Object obj, double due)> delayed = new List<(Object, double)>();
 		// plug-in callbacks that arrive on a later frame, as a service's answer does
 		internal static readonly List<Action> later = new List<Action>();
+		internal static void Later(Action answer) { lock (later) later.Add(answer); }
+		// threads a script starts (SaveLoad saves on its own) use the engine too: a reset waits for them to end
+		static readonly List<System.Threading.Thread> workers = new List<System.Threading.Thread>();
+		internal static void NoteThread()
+		{
+			System.Threading.Thread t = System.Threading.Thread.CurrentThread;
+			if (t.IsBackground) return;
+			lock (workers) if (!workers.Contains(t)) workers.Add(t);
+		}
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static Scene pendingLoad;
 		static bool building;
@@ -97,8 +106,8 @@ namespace UnityEngine
 			try
 			{
 				WWW.FinishPending();
-				Action[] answers = later.ToArray();
-				later.Clear();
+				Action[] answers;
+				lock (later) { answers = later.ToArray(); later.Clear(); }
 				foreach (Action a in answers)
 				{
 					try { a(); }
@@ -142,6 +151,9 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			if (InFrame) throw new InvalidOperationException("EngineHost.Reset called during a frame");
+			System.Threading.Thread[] running;
+			lock (workers) { running = workers.ToArray(); workers.Clear(); }
+			foreach (System.Threading.Thread t in running) if (t != System.Threading.Thread.CurrentThread) t.Join(10000);
 			foreach (GameObject g in objects)
 			{
 				g.destroyed = true;

@@ -11,6 +11,8 @@ namespace UnityEngine
 	{
 		const string FileName = "playerprefs.txt";
 		static Dictionary<string, object> data;
+		// the game calls it from its own threads too (SaveLoad)
+		static readonly object gate = new object();
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, FileName); } }
 
@@ -18,6 +20,7 @@ namespace UnityEngine
 		{
 			get
 			{
+				EngineHost.NoteThread();
 				if (data != null) return data;
 				data = new Dictionary<string, object>();
 				if (!File.Exists(FilePath)) return data;
@@ -34,17 +37,22 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetInt(string key, int value) { Data[key] = value; }
-		public static void SetFloat(string key, float value) { Data[key] = value; }
-		public static void SetString(string key, string value) { Data[key] = value ?? ""; }
-		public static int GetInt(string key, int defaultValue = 0) { object v; return Data.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return Data.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { object v; return Data.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { Data.Remove(key); }
-		public static void DeleteAll() { Data.Clear(); }
+		public static void SetInt(string key, int value) { lock (gate) Data[key] = value; }
+		public static void SetFloat(string key, float value) { lock (gate) Data[key] = value; }
+		public static void SetString(string key, string value) { lock (gate) Data[key] = value ?? ""; }
+		public static int GetInt(string key, int defaultValue = 0) { object v; lock (gate) return Data.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { object v; lock (gate) return Data.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { object v; lock (gate) return Data.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
+		public static bool HasKey(string key) { lock (gate) return Data.ContainsKey(key); }
+		public static void DeleteKey(string key) { lock (gate) Data.Remove(key); }
+		public static void DeleteAll() { lock (gate) Data.Clear(); }
 
 		public static void Save()
+		{
+			lock (gate) Write();
+		}
+
+		static void Write()
 		{
 			var sb = new StringBuilder();
 			foreach (var kv in Data)
