@@ -36,7 +36,7 @@ public class WorldState
 	[XmlArrayItem ("SkillButton")]
 	public List<SkillButtonSaved> skillButtons = new List<SkillButtonSaved> ();
 	
-	[XmlArrayItem ("BaseHP")]
+	[XmlElement ("BaseHP")]
 	public float BaseHP;
 	
 	public void AddTower (Tower tower)
