@@ -59,7 +59,9 @@ public class RulesTests : TestBase
 		Assert.Equal(77, UnCrack.GetInt("MonstersKilled"));
 		Assert.Equal(5, UnCrack.GetInt("NeverWritten", 5));
 
+		PlayerPrefs.SetInt("Experiance", 9); // an old plain value beside the scrambled one
 		UnCrack.DeleteKey("Experiance");
+		Assert.False(PlayerPrefs.HasKey("Experiance"));
 		Assert.False(PlayerPrefs.HasKey("value1907778574"));
 		Assert.False(PlayerPrefs.HasKey("value19077785741857393595"));
 		Assert.Equal(0, UnCrack.GetInt("Experiance"));
@@ -71,6 +73,7 @@ public class RulesTests : TestBase
 		var state = new WorldStateUnCrack();
 		state.AddTower(new TowerObf(3, "Gun", new Vector3(2.5f, 0.01f, 4.5f), 12.5f, 0.75f, new ShopItemSavedObf(true, 40f),
 			true, false, 1.5f, 0f, 10f, 1f, 0f, 2f, false, true));
+		state.AddShopTower(new TowerObf { name = "RocketTower", shopItem = new ShopItemSavedObf(false, 55f) });
 		state.AddBoostButton(new BoostButtonSavedObf("BoostPower", true, 30f, 12.5f, 3f));
 		state.AddSkillButton(new SkillButtonSavedObf("HealUp", 4));
 		state.BaseHP = 85f;
@@ -87,6 +90,8 @@ public class RulesTests : TestBase
 		Assert.True(t.powerSupportOn);
 		Assert.False(t.speedSupportOn);
 		Assert.Equal((1.5f, 10f, 1f, 2f, true), (t.powerSupportEffect, t.baseAttackPower, t.baseAttackInterval, t.nanoSpeedSupportEffect, t.nanoSpeedSupportOn));
+		TowerObf shop = back.shopTowers[0];
+		Assert.Equal(("RocketTower", 0, false, 55f), (shop.name, shop.level, shop.shopItem.locked, shop.shopItem.cost));
 		BoostButtonSavedObf b = back.boostButtons[0];
 		Assert.Equal(("BoostPower", true, 30f, 12.5f, 3f), (b.name, b.locked, b.lockTime, b.remainUnlockTime, b.unlockPassed));
 		Assert.Equal(("HealUp", 4), (back.skillButtons[0].name, back.skillButtons[0].buyCount));
