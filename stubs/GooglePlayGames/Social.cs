@@ -21,7 +21,7 @@ namespace UnityEngine
 			public bool authenticated { get; set; }
 			public void Authenticate(Action<bool> callback)
 			{
-				EngineHost.later.Add(() =>
+				EngineHost.Later(() =>
 				{
 					authenticated = true;
 					Debug.Log("Social: local user signed in");

@@ -35,6 +35,7 @@ namespace UnityEngine
 		}
 		// plug-in callbacks that arrive on a later frame, as a service's answer does
 		internal static readonly List<Action> later = new List<Action>();
+		internal static void Later(Action answer) { lock (later) later.Add(answer); }
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static Scene pendingLoad;
 		static bool building;
@@ -114,8 +115,8 @@ namespace UnityEngine
 			try
 			{
 				WWW.FinishPending();
-				Action[] answers = later.ToArray();
-				later.Clear();
+				Action[] answers;
+				lock (later) { answers = later.ToArray(); later.Clear(); }
 				foreach (Action a in answers)
 				{
 					try { a(); }
