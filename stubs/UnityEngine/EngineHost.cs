@@ -181,11 +181,11 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
-			PlayerPrefs.Wipe();
+			PlayerPrefs.Unload();
 			Application.Reset();
 			Social.Reset();
 			AndroidJavaObject.staticCalls.Clear();
-			PlayerPrefs.Wipe();
+			PlayerPrefs.Unload();
 			lock (Logs) Logs.Clear();
 		}
 

@@ -64,10 +64,5 @@ namespace UnityEngine
 		}
 
 		internal static void Unload() { data = null; }
-		internal static void Wipe()
-		{
-			data = null;
-			if (File.Exists(FilePath)) File.Delete(FilePath);
-		}
 	}
 }
