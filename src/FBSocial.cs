@@ -9,7 +9,7 @@ public class FBSocial : MonoBehaviour {
   private static FBSocial _instance;
 
   public string appId = "YOUR_FACEBOOK_APP_ID";
-  public string gameLink = "https://store.example/apps/endless-td";
+  public string gameLink = "https://store.example/apps/game";
 
   public static FBSocial instance {
     get {

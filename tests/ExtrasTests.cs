@@ -69,8 +69,8 @@ public class ExtrasTests : TestBase
 		Program.OpenGame();
 		Assert.Equal(new[] { "screen StartMenu", "goal PlayPressed (TestCategory/TestAction) 0", "screen Game" }, hits);
 		hits.Clear();
-		Assert.Empty(CreepsStore.Creeps);    // a new player: the tutorial holds the first wave (so no save thread runs)
-		GameObject.Find("gPlayer").GetComponent<gPlayer>().SetExperiance(1000);
+		Assert.Empty(CreepsStore.Creeps);    // a new player: the tutorial holds the first wave
+		Player.SetExperiance(1000);
 		Program.Press("MenuButton");    // opens the shop
 		EngineHost.Step();
 		for (int i = 0; i < 5; i++) Program.Press("HealUpButton");

@@ -26,7 +26,6 @@ public class GameTests : TestBase
 	public void WavesOfCreepsAreShotPayExperienceAndHurtTheBase()
 	{
 		StartGame();
-		gPlayer player = GameObject.Find("gPlayer").GetComponent<gPlayer>();
 		bool starShown = false;
 		Assert.True(EngineHost.RunUntil(() =>
 		{
@@ -35,7 +34,7 @@ public class GameTests : TestBase
 		}, 20000));
 
 		Assert.True(AppState.killedMonsters > 0);
-		Assert.True(player.experience.balance > 0);
+		Assert.True(Player.experience.balance > 0);
 		Assert.True(starShown);
 		Assert.Equal(AppState.CurrentWave, PlayerPrefs.GetInt("WaveNumber"));
 		Assert.True(UnCrack.GetInt("WaveNumberSave") >= 2);
@@ -77,7 +76,7 @@ public class GameTests : TestBase
 		Assert.Equal(1, AppState.NumOfDefeats);
 		Assert.Equal(1, PlayerPrefs.GetInt("Tutorial"));
 		Assert.Equal(1, AppState.CurrentWave);
-		Assert.Equal(kept + 10f * wave, GameObject.Find("gPlayer").GetComponent<gPlayer>().experience.balance, 2);
+		Assert.Equal(kept + 10f * wave, Player.experience.balance, 2);
 		Assert.Equal(0, PlayerPrefs.GetInt("BonusEx"));
 	}
 }

@@ -9,8 +9,6 @@ using Xunit;
 // Shop's purchase totals are static and live across tests, so they are compared before and after.
 public class ShopTests : TestBase
 {
-	static gPlayer Player { get { return GameObject.Find("gPlayer").GetComponent<gPlayer>(); } }
-
 	// the player's click on a field cell, through the top-down camera
 	static void ClickCell(int x, int y)
 	{
@@ -36,13 +34,6 @@ public class ShopTests : TestBase
 		GameObject b = GameObject.Find(button);
 		b.transform.FindChild(LockIcons.UNLOCK_NAME).GetComponent<Button>().onClick.Invoke();
 		return b.GetComponent<ShopButton>();
-	}
-
-	// no waves come: the tests that need no creeps hold them as the tutorial does
-	static void StartWithoutWaves()
-	{
-		AppState.tutorLetNextWave = false;
-		StartGame();
 	}
 
 	[Fact]
@@ -78,7 +69,7 @@ public class ShopTests : TestBase
 	[Fact]
 	public void J4_BoostSupportsTowersInItsRadiusUntilItDiesAndItsButtonStaysLocked()
 	{
-		StartWithoutWaves();
+		StartQuietGame();
 		AppState.storeManager.giveNanometals(7);
 		OpenShop();
 		int bought = 0;
@@ -134,7 +125,7 @@ public class ShopTests : TestBase
 	[Fact]
 	public void J4_HealUpRaisesTheBaseAndItsViewAndTheWaveBonusPaysFiveToFourteen()
 	{
-		StartWithoutWaves();
+		StartQuietGame();
 		Base home = Base.instance;
 		home.gameObject.SendMessage("SetDamage", new Message(null, new Damage(75f)));
 		Assert.True(home.transform.FindChild("Base_30").gameObject.activeSelf);
@@ -155,7 +146,7 @@ public class ShopTests : TestBase
 	public void ShortWalletsLockedGoodsAndSettledTokensBuyNothing()
 	{
 		UnCrack.SetFloat("Experiance", 15f);
-		StartWithoutWaves();
+		StartQuietGame();
 		OpenShop();
 		// short: Toxic costs 45
 		ShopButton toxic = PressTower("ToxicButton");
@@ -196,7 +187,7 @@ public class ShopTests : TestBase
 	public void SkillBuysStopAtTheLimitAndBuyCountersAddUpPerKind()
 	{
 		UnCrack.SetFloat("Experiance", 50f);
-		StartWithoutWaves();
+		StartQuietGame();
 		AppState.storeManager.giveNanometals(10);
 		OpenShop();
 		int skills = Shop.GetTotalBuyCount("BuySkillButton"), towers = Shop.GetTotalBuyCount("ShopButton");
@@ -221,7 +212,7 @@ public class ShopTests : TestBase
 	{
 		UnCrack.SetFloat("Experiance", 30f);
 		PlayerPrefs.SetInt("BonusEx", 20);
-		StartWithoutWaves();
+		StartQuietGame();
 		gPlayer player = Player;
 		// a defeat's bonus is added once and saved
 		Assert.Equal(50f, player.experience.balance);

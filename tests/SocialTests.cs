@@ -19,20 +19,7 @@ public class SocialTests : TestBase
 
 	static int Nano() { return AppState.storeManager.getNanometalBalance(); }
 
-	// a quiet field: no wave comes out, so the save thread a wave starts (SaveLoad.SaveGame) never outlives a test
-	static void StartQuietGame()
-	{
-		AppState.tutorLetNextWave = false;
-		StartGame();
-	}
-
 	static string Editor() { return GameObject.Find("MessageText").GetComponent<InputField>().text; }
-
-	static void UseTimeServer(int port)
-	{
-		TimeFunctions.NtpHost = "127.0.0.1";
-		TimeFunctions.NtpPort = port;
-	}
 
 	// a port where no time server answers
 	static int SilentPort()
@@ -54,7 +41,7 @@ public class SocialTests : TestBase
 		using var vk = new VkApiServer();
 		using var ntp = new NtpServer();
 		VkSocial.ApiAddress = vk.Address;
-		UseTimeServer(ntp.Port);
+		TimeFunctions.NtpPort = ntp.Port;
 		StartQuietGame();
 		int nano = Nano();
 		foreach (string net in new[] { "VK", "Facebook", "Twitter" })
@@ -144,7 +131,7 @@ public class SocialTests : TestBase
 	public void DailyEntryBannerCountsTheFirstEntryAndEachNewDayOnce()
 	{
 		using var ntp = new NtpServer();
-		UseTimeServer(ntp.Port);
+		TimeFunctions.NtpPort = ntp.Port;
 		Program.OpenMenu();
 		ObtainTime time = GameObject.Find("ObtainTime").GetComponent<ObtainTime>();
 		BannerSpy banner = time.gameObject.AddComponent<BannerSpy>();
@@ -219,7 +206,7 @@ public class SocialTests : TestBase
 	[Fact]
 	public void NetTimeIsWrongWithoutAnAnswerAndTheSharePanelThenPromisesNoReward()
 	{
-		UseTimeServer(SilentPort());
+		TimeFunctions.NtpPort = SilentPort();
 		Assert.Equal("_WRONG", TimeFunctions.NetTime);
 		StartQuietGame();
 		Defeat();
@@ -232,7 +219,7 @@ public class SocialTests : TestBase
 	public void ObtainTimeStartsTheListAgainWhenFullAndRetriesUntilTheTimeServerAnswers()
 	{
 		int port = SilentPort();
-		UseTimeServer(port);
+		TimeFunctions.NtpPort = port;
 		Program.OpenMenu();
 		ObtainTime time = GameObject.Find("ObtainTime").GetComponent<ObtainTime>();
 		BannerSpy banner = time.gameObject.AddComponent<BannerSpy>();

@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using Assets.Source.Scripts.StoreTools;
 using ChartboostSDK;
@@ -12,25 +12,10 @@ public class StoreTests : TestBase
 {
 	public StoreTests()
 	{
-		// the plug-ins' statics outlive the engine reset: a fresh process would start with none of them
-		ClearStatics(typeof(Chartboost));
-		ClearStatics(typeof(StoreEvents));
-		typeof(StoreManager).GetProperty("isInitialized").SetValue(null, false);
 		SoomlaStore.MarketPaidForTests = false;
-		// no wave comes, so no save thread (SaveLoad.SaveGame) outlives a test
+		// no wave comes: these jobs need no creeps
 		AppState.tutorLetNextWave = false;
 	}
-
-	static void ClearStatics(Type type)
-	{
-		foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-		{
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-			else if (f.GetValue(null) is IEnumerable set && !(set is string)) f.FieldType.GetMethod("Clear").Invoke(set, null);
-		}
-	}
-
-	static gPlayer Player { get { return GameObject.Find("gPlayer").GetComponent<gPlayer>(); } }
 
 	[Fact]
 	public void J12_StoreStartsInTheFirstSceneAndTheShopsBuyAnswersUnpaid()
@@ -129,7 +114,8 @@ public class StoreTests : TestBase
 	{
 		StartGame();
 		UnityAds hud = GameObject.Find("HUD").GetComponent<UnityAds>();
-		ClearStatics(typeof(Chartboost));
+		// the cached video is gone
+		((HashSet<CBLocation>)typeof(Chartboost).GetField("cachedRewardedVideos", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		EngineHost.Step();
 		Assert.Null(GameObject.Find("Free"));
 		Assert.NotNull(GameObject.Find("FreeLock"));

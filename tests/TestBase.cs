@@ -33,6 +33,7 @@ public abstract class TestBase : IDisposable
 		CreepsStore.Creeps.Clear();
 		BoostsStore.boosts.Clear();
 		CamController.active = true;
+		typeof(StoreManager).GetProperty("isInitialized").SetValue(null, false);
 		((IList)typeof(Shop).GetField("_totalBuyCounters", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		Scenes.Register();
 		// no test reaches outside: the time server and the VK API are on this machine, where only a test's own stand-ins answer
@@ -53,6 +54,15 @@ public abstract class TestBase : IDisposable
 		Program.OpenMenu();
 		Program.OpenGame();
 	}
+
+	// A game where no wave comes out: the tests that need no creeps hold them as the tutorial does.
+	protected static void StartQuietGame()
+	{
+		AppState.tutorLetNextWave = false;
+		StartGame();
+	}
+
+	protected static gPlayer Player { get { return GameObject.Find("gPlayer").GetComponent<gPlayer>(); } }
 
 	// A click as the player gives it: press, a frame, release, a frame.
 	protected static void Click(Vector3 screen)

@@ -20,19 +20,15 @@ namespace UnityEngine
 		public float volume = 1, pitch = 1;
 		public bool loop;
 		bool playing, paused;
-		float start, pausedAt, oneShotEnd = float.MinValue;
+		float start, pausedAt;
 
 		float Played => paused ? pausedAt : (Time.time - start) * Math.Abs(pitch);
-		public bool isPlaying => playing && !paused && clip != null && (loop || Played < clip.length) || Time.time < oneShotEnd;
+		public bool isPlaying => playing && !paused && clip != null && (loop || Played < clip.length);
 		public float time => !playing || clip == null || clip.length <= 0 ? 0 : loop ? Played % clip.length : Math.Min(Played, clip.length);
 
 		public void Play() { playing = clip != null; paused = false; start = Time.time; }
-		public void Stop() { playing = paused = false; oneShotEnd = float.MinValue; }
+		public void Stop() { playing = paused = false; }
 		public void Pause() { if (!playing || paused) return; pausedAt = Played; paused = true; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1)
-		{
-			if (clip != null && pitch != 0) oneShotEnd = Math.Max(oneShotEnd, Time.time + clip.length / Math.Abs(pitch));
-		}
 	}
 
 	public class AudioListener : Behaviour

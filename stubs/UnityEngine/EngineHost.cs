@@ -34,7 +34,7 @@ namespace UnityEngine
 			foreach (Thread t in list) if (t != Thread.CurrentThread) t.Join(10000);
 		}
 		// plug-in callbacks that arrive on a later frame, as a service's answer does
-		internal static readonly List<Action> later = new List<Action>();
+		static readonly List<Action> later = new List<Action>();
 		internal static void Later(Action answer) { lock (later) later.Add(answer); }
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static Scene pendingLoad;
@@ -42,7 +42,6 @@ namespace UnityEngine
 		static int loading;
 
 		public static bool InFrame { get; private set; }
-		public static int Frame { get { return Time.frameCount; } }
 		public static bool LogToConsole = true;
 		public static readonly List<(LogType type, string message)> Logs = new List<(LogType, string)>();
 
@@ -51,7 +50,6 @@ namespace UnityEngine
 			scenes.RemoveAll(s => s.index == index);
 			scenes.Add(new Scene { index = index, name = name, build = build });
 		}
-		public static void ClearScenes() { scenes.Clear(); }
 
 		public static GameObject CreatePrefab(string name)
 		{
@@ -185,16 +183,20 @@ namespace UnityEngine
 			Application.Reset();
 			Social.Reset();
 			AndroidJavaObject.staticCalls.Clear();
+			ClearStatics(typeof(ChartboostSDK.Chartboost));
+			ClearStatics(typeof(Soomla.Store.StoreEvents));
 			PlayerPrefs.Unload();
 			lock (Logs) Logs.Clear();
 		}
 
-		public static void ReloadPlayerPrefs() { PlayerPrefs.Unload(); }
-
-		public static void ApplicationPause(bool paused)
+		// a plug-in's statics go with the app: a new session has no video cached and no listener on the store
+		static void ClearStatics(Type type)
 		{
-			foreach (Behaviour b in behaviours.ToArray())
-				if (!b.destroyed && b.awoken && b.go.activeInHierarchy) Call(b, "OnApplicationPause", paused);
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+				else if (f.GetValue(null) is IEnumerable set && !(set is string)) f.FieldType.GetMethod("Clear").Invoke(set, null);
+			}
 		}
 
 		internal static void Attach(GameObject g, Component c, bool wake)

@@ -5,7 +5,6 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		void OnEnable() { current = this; }
 		void OnDisable() { if (current == this) current = null; }
 	}

@@ -80,11 +80,5 @@ namespace UnityEngine
 			foreach (GameObject g in EngineHost.objects) if (g.tag == tag && g.activeInHierarchy) return g;
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var r = new List<GameObject>();
-			foreach (GameObject g in EngineHost.objects) if (g.tag == tag && g.activeInHierarchy) r.Add(g);
-			return r.ToArray();
-		}
 	}
 }

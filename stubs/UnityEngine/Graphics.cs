@@ -141,11 +141,8 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		static AndroidActivityIndicatorStyle style = AndroidActivityIndicatorStyle.DontShow;
-		public static bool activityIndicatorShown { get; private set; }
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle s) { style = s; }
-		public static AndroidActivityIndicatorStyle GetActivityIndicatorStyle() => style;
-		public static void StartActivityIndicator() { activityIndicatorShown = style != AndroidActivityIndicatorStyle.DontShow; }
-		public static void StopActivityIndicator() { activityIndicatorShown = false; }
+		// no screen here: the loading spinner is not shown
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle s) { }
+		public static void StartActivityIndicator() { }
 	}
 }

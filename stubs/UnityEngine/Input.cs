@@ -32,7 +32,6 @@ namespace UnityEngine
 		}
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-		public static void SetTouches(params Touch[] touches) { current = touches ?? new Touch[0]; }
 
 		internal static void EndFrame()
 		{

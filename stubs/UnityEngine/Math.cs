@@ -38,7 +38,6 @@ namespace UnityEngine
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -191,7 +190,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rnd = new System.Random();
-		public static void InitState(int seed) { rnd = new System.Random(seed); }
 		public static int Range(int min, int max) => max > min ? rnd.Next(min, max) : min;
 		public static float Range(float min, float max) => min + (max - min) * (rnd.Next(0x1000001) / (float)0x1000000);
 	}

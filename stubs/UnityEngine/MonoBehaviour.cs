@@ -16,7 +16,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(IEnumerator routine) { CoroutineRunner.Stop(this, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { CoroutineRunner.StopAll(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -44,8 +44,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { object v; lock (gate) return Data.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { lock (gate) return Data.ContainsKey(key); }
 		public static void DeleteKey(string key) { lock (gate) Data.Remove(key); }
-		public static void DeleteAll() { lock (gate) Data.Clear(); }
-
 		public static void Save()
 		{
 			lock (gate) Write();
