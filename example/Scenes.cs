@@ -222,6 +222,7 @@ public static class Scenes
 		GameObject heal = Go("HealUpButton", shop);
 		BuySkillButton healBuy = heal.AddComponent<BuySkillButton>();
 		healBuy.price = 20;
+		heal.AddComponent<HealUpSkill>().points = 50;
 		heal.AddComponent<Button>().onClick.AddListener(() => healBuy.Buy());
 		GameObject reset = Go("BoostResetButton", shop);
 		BuySkillButton resetBuy = reset.AddComponent<BuySkillButton>();
@@ -250,7 +251,8 @@ public static class Scenes
 		lattice.SquareSize = 1f;
 		lattice.Dimension_X = 15;
 		lattice.Dimension_Y = 9;
-		manager.AddComponent<ScriptAction>()._base = home;
+		ScriptAction action = manager.AddComponent<ScriptAction>();
+		action._base = home;
 		GameObject discFull = Go("DiscFull", ui);
 		Go("DiscFullPanel", discFull, false);
 		manager.AddComponent<ParamsSaverAfterWave>().DiscFullDialog = discFull.AddComponent<ShowHide>();
@@ -286,6 +288,7 @@ public static class Scenes
 
 		Btn("Resume", pause, () => controls.PlayPause(), () => menu.ActiveGameControls(), () => menu.EnableTouchControl());
 		Btn("Home", pause, () => menu.goHome());
+		Btn("Restart", pause, () => menu.EnableTouchControl(), () => action.LetDown());
 		Btn("MusicOff", pause, () => menu.SetVolumeMusic(0f));
 		Btn("SoundOff", pause, () => menu.SetVolumeSound(0f));
 		Btn("Leaderboard", pause, () => menu.ShowSomeLeaderBord("LEADERBOARD_ID_SURVIVORS_WAVE"));

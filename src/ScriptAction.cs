@@ -171,6 +171,7 @@ public class ScriptAction : MonoBehaviour
 				UnCrack.SetFloat("PointHelthHarpy", 0);
 				UnCrack.SetFloat("PointHelthBoss", 0);
 				UnCrack.SetFloat("PointHelthHunger", 0);
+				UnCrack.SetFloat("PointHelthHell", 0);
 				AppState.NumOfDefeats = 0;
 				PlayerPrefs.SetFloat("Tutorial", 0);
 				UnCrack.SetInt("DefeatsNum", 0);

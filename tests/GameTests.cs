@@ -58,8 +58,13 @@ public class GameTests : TestBase
 	[Fact]
 	public void DefeatPostsTheScoreShowsThePanelsAndStartsAnew()
 	{
-		UnCrack.SetInt("LeaderBoardActive", 1);
 		StartGame();
+		// the pause menu's Restart starts a new game, with the tutorial, whose defeats go to the leaderboards
+		Program.Press("PauseButton");
+		Program.Press("Restart");
+		EngineHost.Step(2);
+		Assert.Equal(1, UnCrack.GetInt("LeaderBoardActive"));
+		Program.PlayTutorialStart();
 		EngineHost.RunUntil(() => AppState.CurrentWave >= 2, 5000);
 		int wave = PlayerPrefs.GetInt("WaveNumber"), saved = UnCrack.GetInt("WaveNumberSave");
 		Base home = Base.instance;
@@ -68,7 +73,10 @@ public class GameTests : TestBase
 
 		Assert.NotNull(AppState.screenShot);
 		Assert.All(TowersStore.Towers, t => Assert.False(t.activeSelf));
-		Assert.Equal(new long[] { saved }, UnityEngine.Social.reportedScores["LEADERBOARD_ID_SURVIVORS_WAVE"]);
+		var scores = UnityEngine.Social.reportedScores;
+		Assert.Equal(new long[] { saved }, scores["LEADERBOARD_ID_SURVIVORS_WAVE"]);
+		Assert.Equal(new long[] { AppState.killedMonsters }, scores["LEADERBOARD_ID_MONSTERSLAYERS_KILLED"]);
+		Assert.False(scores.ContainsKey("LEADERBOARD_ID_LUNATICS_LUNACY")); // no defeat before this one
 		float kept = UnCrack.GetFloat("Experiance");
 		Assert.Equal("Your score: " + 10 * wave, Program.TapThroughFinishPanels());
 
@@ -78,5 +86,12 @@ public class GameTests : TestBase
 		Assert.Equal(1, AppState.CurrentWave);
 		Assert.Equal(kept + 10f * wave, Player.experience.balance, 2);
 		Assert.Equal(0, PlayerPrefs.GetInt("BonusEx"));
+
+		// one defeat behind: the next one at wave 2 also reports lunacy, sqrt(2^3 / sqrt(1)) rounded
+		EngineHost.RunUntil(() => UnCrack.GetInt("WaveNumberSave") >= 2, 5000);
+		Assert.Equal(2, UnCrack.GetInt("WaveNumberSave"));
+		Base.instance.SendMessage("SetDamage", new Message(null, new Damage(1000)));
+		EngineHost.Step(60);
+		Assert.Equal(new long[] { 3 }, scores["LEADERBOARD_ID_LUNATICS_LUNACY"]);
 	}
 }

@@ -59,7 +59,7 @@ public class SaveTests : TestBase
 		Click(Camera.main.WorldToScreenPoint(new Vector3(4.5f, 0f, 4.5f)));
 		EngineHost.Step();
 		TowersStore.Towers[0].GetComponent<BaseTower>().level = 3;
-		Base.instance.gameObject.SendMessage("SetDamage", new Message(null, 45f));
+		Base.instance.gameObject.SendMessage("SetDamage", new Message(null, 95f)); // 100 + 50 healed - 95
 		ShopStore shop = AppState.XmlSerializer.shopStore;
 		shop.towers[7].GetComponent<ShopItem>().locked = true;
 		shop.towers[7].GetComponent<ShopItem>().cost = 66f;
@@ -180,7 +180,10 @@ public class SaveTests : TestBase
 		Base home = Base.instance;
 		UnCrack.SetInt("WaveNumberSave", 3);
 		UnCrack.SetFloat("PointPowerWave", 0.5f);
-		GameObject.Find("GameManager").GetComponent<ScriptAction>().LetDown();
+		string[] bonuses = { "Demon", "Evil", "Goon", "Harpy", "Boss", "Hunger", "Hell" };
+		foreach (string b in bonuses) UnCrack.SetFloat("PointHelth" + b, 1f);
+		Program.Press("PauseButton");
+		Program.Press("Restart");
 
 		Assert.Empty(Social.reportedScores);
 		Assert.Equal(1, UnCrack.GetInt("LeaderBoardActive"));
@@ -188,5 +191,11 @@ public class SaveTests : TestBase
 		Assert.Equal((0, 0, 0f), (UnCrack.GetInt("WaveNumberSave"), PlayerPrefs.GetInt("WaveNumber"), UnCrack.GetFloat("PointPowerWave")));
 		Assert.Equal(0f, UnCrack.GetFloat("Experiance"));
 		Assert.NotSame(home, Base.instance); // the game scene reloaded
+		Assert.All(bonuses, b => Assert.Equal(0f, UnCrack.GetFloat("PointHelth" + b)));
+
+		// the static reset leaves every creep's health bonus at 0 as well
+		foreach (string b in bonuses) UnCrack.SetFloat("PointHelth" + b, 1f);
+		ScriptAction.LetDownAndActivateLeaderBoard();
+		Assert.All(bonuses, b => Assert.Equal(0f, UnCrack.GetFloat("PointHelth" + b)));
 	}
 }

@@ -125,11 +125,15 @@ public class ShopTests : TestBase
 	[Fact]
 	public void J4_HealUpRaisesTheBaseAndItsViewAndTheWaveBonusPaysFiveToFourteen()
 	{
+		UnCrack.SetFloat("Experiance", 20f);
 		StartQuietGame();
 		Base home = Base.instance;
 		home.gameObject.SendMessage("SetDamage", new Message(null, new Damage(75f)));
 		Assert.True(home.transform.FindChild("Base_30").gameObject.activeSelf);
-		home.HealUp(50f);
+		OpenShop();
+		Program.Press("HealUpButton");
+		CloseShop();
+		Assert.Equal(0f, Player.experience.balance);
 		Assert.Equal(75f, (float)home.health);
 		Assert.True(home.transform.FindChild("Base_100").gameObject.activeSelf);
 		Assert.False(home.transform.FindChild("Base_30").gameObject.activeSelf);
