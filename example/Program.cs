@@ -1,5 +1,6 @@
 // The start: does Unity's part (loads the scenes of the build list, steps frames) and prints the game as it plays.
 using System;
+using com.playGenesis.VkUnityPlugin;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,10 +11,12 @@ public static class Program
 		int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 60 * 60 * 30;
 		EngineHost.LogToConsole = args.Length > 1;
 		Scenes.Register();
-		// the time server the defeat's share panel asks (TimeFunctions.NetTime): a stand-in on this machine
+		// the time server (the start menu's daily entry, the defeat's share panel) and the VK API: stand-ins on this machine
 		NtpServer ntp = new NtpServer();
 		TimeFunctions.NtpHost = "127.0.0.1";
 		TimeFunctions.NtpPort = ntp.Port;
+		VkApiServer vk = new VkApiServer();
+		VkSocial.ApiAddress = vk.Address;
 		OpenMenu();
 		Console.WriteLine("start menu loaded; pressing Play");
 		OpenGame();

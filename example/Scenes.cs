@@ -278,7 +278,8 @@ public static class Scenes
 		UnityAds ads = hud.AddComponent<UnityAds>();
 		ads.mc = menu;
 		ads.player = player;
-		ads.freeButton = Btn("Free", hud, () => ads.getNm(), () => video.SetActive(true)).gameObject;
+		ads.freeButton = Btn("Free", hud, () => ads.getNm(), () => menu.Switch(video)).gameObject;
+		Btn("CloseVideo", video, () => menu.Switch(video));
 		ads.freeButtonLock = Go("FreeLock", hud);
 		GameObject tip = Go("Tooltip", hud);
 		TooltipFader fader = tip.AddComponent<TooltipFader>();

@@ -12,7 +12,7 @@ public class ObtainTime : MonoBehaviour {
 
 	void Start () 
 	{
-
+		StartCoroutine(CheckTime());
 	}
 
 	public IEnumerator CheckTime()

@@ -10,11 +10,24 @@ using Xunit;
 // Sharing (J15), the rate invitation (J16), the daily entry banner (J17) and the push reminder (J18).
 public class SocialTests : TestBase
 {
-	// receives what ObtainTime sends to its own object
+	// receives what ObtainTime sends to its own object, in every start menu opened after SpyOnBanner
 	class BannerSpy : MonoBehaviour
 	{
-		public readonly List<int> counts = new List<int>();
+		public static readonly List<int> counts = new List<int>();
 		void ShowBanner(int entries) { counts.Add(entries); }
+	}
+
+	static void SpyOnBanner()
+	{
+		BannerSpy.counts.Clear();
+		EngineHost.RegisterScene(1, "start_menu", () => { Scenes.StartMenu(); GameObject.Find("ObtainTime").AddComponent<BannerSpy>(); });
+	}
+
+	// the player comes back to the start menu (as Home or the bestiary's Back take it)
+	static void BackToMenu()
+	{
+		Application.LoadLevel("start_menu");
+		EngineHost.Step(2);
 	}
 
 	static int Nano() { return AppState.storeManager.getNanometalBalance(); }
@@ -132,23 +145,21 @@ public class SocialTests : TestBase
 	{
 		using var ntp = new NtpServer();
 		TimeFunctions.NtpPort = ntp.Port;
-		Program.OpenMenu();
-		ObtainTime time = GameObject.Find("ObtainTime").GetComponent<ObtainTime>();
-		BannerSpy banner = time.gameObject.AddComponent<BannerSpy>();
+		SpyOnBanner();
 		string today = DateTime.UtcNow.ToString("d"), yesterday = DateTime.UtcNow.AddDays(-1).ToString("d");
 
-		time.StartCoroutine(time.CheckTime());
-		Assert.Equal(new[] { 1 }, banner.counts);
+		Program.OpenMenu();
+		Assert.Equal(new[] { 1 }, BannerSpy.counts);
 		Assert.Equal(today, PlayerPrefs.GetString("LastEntry"));
 		Assert.Equal(today, PlayerPrefs.GetString("Entries"));
-		time.StartCoroutine(time.CheckTime());
-		Assert.Equal(new[] { 1 }, banner.counts);
+		BackToMenu();
+		Assert.Equal(new[] { 1 }, BannerSpy.counts);
 		Assert.Equal(today, PlayerPrefs.GetString("Entries"));
 
 		PlayerPrefs.SetString("LastEntry", yesterday);
 		PlayerPrefs.SetString("Entries", yesterday);
-		time.StartCoroutine(time.CheckTime());
-		Assert.Equal(new[] { 1, 2 }, banner.counts);
+		BackToMenu();
+		Assert.Equal(new[] { 1, 2 }, BannerSpy.counts);
 		Assert.Equal(yesterday + ";" + today, PlayerPrefs.GetString("Entries"));
 	}
 
@@ -220,19 +231,17 @@ public class SocialTests : TestBase
 	{
 		int port = SilentPort();
 		TimeFunctions.NtpPort = port;
-		Program.OpenMenu();
-		ObtainTime time = GameObject.Find("ObtainTime").GetComponent<ObtainTime>();
-		BannerSpy banner = time.gameObject.AddComponent<BannerSpy>();
+		SpyOnBanner();
 
 		// offline: retried every WaitBeforeNewAttempt, nothing recorded meanwhile
-		time.StartCoroutine(time.CheckTime());
+		Program.OpenMenu();
 		EngineHost.Step(60 * 7);
-		Assert.Empty(banner.counts);
+		Assert.Empty(BannerSpy.counts);
 		Assert.Equal("", PlayerPrefs.GetString("Entries"));
 		using (new NtpServer(port))
 		{
 			EngineHost.Step(60 * 3);
-			Assert.Equal(new[] { 1 }, banner.counts);
+			Assert.Equal(new[] { 1 }, BannerSpy.counts);
 		}
 
 		// a full list (MaxNumOfEntries) starts again with today's entry
@@ -240,17 +249,17 @@ public class SocialTests : TestBase
 		PlayerPrefs.SetString("Entries", string.Join(";", week));
 		PlayerPrefs.SetString("LastEntry", week[6]);
 		using (new NtpServer(port))
-			time.StartCoroutine(time.CheckTime());
-		Assert.Equal(new[] { 1, 1 }, banner.counts);
+			BackToMenu();
+		Assert.Equal(new[] { 1, 1 }, BannerSpy.counts);
 		Assert.Equal(DateTime.UtcNow.ToString("d"), PlayerPrefs.GetString("Entries"));
 
 		// after MaxNumOfAttempts failures it gives up with nothing recorded
 		PlayerPrefs.SetString("LastEntry", week[5]);
-		time.StartCoroutine(time.CheckTime());
+		BackToMenu();
 		EngineHost.Step(60 * 3 * 21);
 		using (new NtpServer(port))
 			EngineHost.Step(60 * 4);
-		Assert.Equal(new[] { 1, 1 }, banner.counts);
+		Assert.Equal(new[] { 1, 1 }, BannerSpy.counts);
 		Assert.Equal(week[5], PlayerPrefs.GetString("LastEntry"));
 	}
 }

@@ -58,7 +58,11 @@ public class StoreTests : TestBase
 		Assert.Equal(1f, Time.timeScale);
 		Assert.NotNull(GameObject.Find("Free"));
 
-		GameObject.Find("VideoPanel").SetActive(false);
+		// the panel is a popup: the back key closes it, and its VideoFlag ends the video mode
+		Assert.NotNull(GameObject.Find("VideoPanel"));
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.Step();
+		Assert.Null(GameObject.Find("VideoPanel"));
 		Assert.False(AppState.VideoAdMode);
 	}
 
