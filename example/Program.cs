@@ -84,6 +84,16 @@ public static class Program
 		GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
 	}
 
+	// a button clicked as the player clicks it: press, a frame, release with the button's onClick, a frame
+	public static void Click(string button)
+	{
+		Input.SetMouseButton(0, true);
+		EngineHost.Step();
+		Input.SetMouseButton(0, false);
+		Press(button);
+		EngineHost.Step();
+	}
+
 	public static void Tap()
 	{
 		Input.SetMouseButton(0, true);
@@ -97,8 +107,8 @@ public static class Program
 	{
 		for (int i = 0; i < 200 && !AppState.tutorLetNextWave; i++)
 		{
-			if (GameObject.Find("TargetGun") != null) Press("TargetGun");
-			else if (GameObject.Find("Next") != null) Press("Next");
+			if (GameObject.Find("TargetGun") != null) Click("TargetGun");
+			else if (GameObject.Find("Next") != null) Click("Next");
 			else Tap();
 		}
 	}

@@ -328,9 +328,12 @@ public static class Scenes
 		tutorial.targetBoost_1 = panel("TargetBoost_1"); tutorial.targetBoost_2 = panel("TargetBoost_2");
 		tutorial.targetBoost_3 = panel("TargetBoost_3"); tutorial.targetGun_2 = panel("TargetGun_2");
 		tutorial.targetGun_3 = panel("TargetGun_3"); tutorial.targetGun_4 = panel("TargetGun_4");
-		tutorial.targetGun = Btn("TargetGun", panels, () => tutorial.targetGun.SetActive(false), () => tutorial.Action_2()).gameObject;
+		// "Next" is not in dp2, which a tap dismisses: the gun arrow's click shows it, its own click hides it
+		GameObject next = null;
+		next = Btn("Next", panels, () => next.SetActive(false), () => tutorial.Action_3()).gameObject;
+		next.SetActive(false);
+		tutorial.targetGun = Btn("TargetGun", panels, () => tutorial.targetGun.SetActive(false), () => tutorial.Action_2(), () => next.SetActive(true)).gameObject;
 		tutorial.targetGun.SetActive(false);
-		Btn("Next", tutorial.dp2, () => tutorial.Action_3());
 		tutorial.finishGamePanel = finish;
 		tutorial.ShareInSocial = socialMenu;
 		tutorial.social = social.gameObject;

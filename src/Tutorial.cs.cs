@@ -189,6 +189,7 @@ public class Tutorial : MonoBehaviour
 
     public void Action_2()
     {
+        arrowGun = false;
         queueActions.Enqueue(dp2);
         startDialog();
     }

@@ -37,20 +37,22 @@ public class ControlsTests : TestBase
 		Assert.True(Shown("p1") && !Shown("dp1"));
 		Program.Tap();
 		Assert.True(Shown("TargetGun"));
-		Program.Press("TargetGun");
-		Assert.True(Shown("dp2"));
-		Program.Press("Next");
-		Assert.True(Shown("infoPanel"));
+		Program.Click("TargetGun");
+		Assert.True(Shown("dp2") && Shown("Next") && !Shown("TargetGun"));
+		Assert.Equal(0, AppState.CurrentWave);
+		Program.Click("Next"); // its press dismisses dp2
+		Assert.True(Shown("infoPanel") && !Shown("dp2") && !Shown("Next"));
 		EngineHost.Step();
 		Assert.Equal(1, AppState.CurrentWave);
 
+		// dp2 and the gun arrow, their step done, stay gone
 		foreach (string p in new[] { "dp3", "dp_3_1", "p2", "dp4", "dp_4_1" })
 		{
 			Program.Tap();
-			Assert.True(Shown(p));
+			Assert.True(Shown(p) && !Shown("dp2") && !Shown("TargetGun"));
 		}
 		Program.Tap();
-		Assert.True(Shown("TargetMenu") && Shown("TargetShop"));
+		Assert.True(Shown("TargetMenu") && Shown("TargetShop") && !Shown("TargetGun"));
 
 		Program.Press("MenuButton");
 		Assert.False(Shown("TargetMenu") || Shown("TargetShop"));
@@ -66,7 +68,7 @@ public class ControlsTests : TestBase
 		foreach (string b in new[] { "Pvo", "Oil", "Grenade", "Toxic", "Nano", "Tank" })
 			Assert.False(Locked(b + "Button"));
 		Program.Tap();
-		Assert.False(Shown("TargetBoost_1"));
+		Assert.False(Shown("TargetBoost_1") || Shown("TargetGun") || Shown("dp2"));
 	}
 
 	[Fact]
