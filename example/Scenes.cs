@@ -285,7 +285,7 @@ public static class Scenes
 		Btn("TooltipButton", hud, () => fader.openTooltip());
 
 		Btn("Resume", pause, () => controls.PlayPause(), () => menu.ActiveGameControls(), () => menu.EnableTouchControl());
-		Btn("Home", pause, () => menu.goHome());
+		Btn("Home", pause, () => menu.goHome(), () => menu.EnableTouchControl());
 		Btn("MusicOff", pause, () => menu.SetVolumeMusic(0f));
 		Btn("SoundOff", pause, () => menu.SetVolumeSound(0f));
 		Btn("Leaderboard", pause, () => menu.ShowSomeLeaderBord("LEADERBOARD_ID_SURVIVORS_WAVE"));

@@ -102,7 +102,7 @@ public class RayCaster : MonoBehaviour
 			
 			// Define delta offset
 			Debug.Log( string.Format("{0} - {1} = {2}", prevTwoPointsDistance, pointsDistance, prevTwoPointsDistance - pointsDistance ) );
-			CameraZoom( Camera.main.fieldOfView + prevTwoPointsDistance - pointsDistance );
+			CameraZoom( prevTwoPointsDistance - pointsDistance );
 			prevTwoPointsDistance = pointsDistance;
 		}
 	}

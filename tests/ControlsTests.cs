@@ -148,6 +148,23 @@ public class ControlsTests : TestBase
 		EngineHost.Step();
 	}
 
+	static Touch Finger(float x, float y, TouchPhase phase) { return new Touch { position = new Vector2(x, y), phase = phase }; }
+
+	// one frame with these fingers on the screen
+	static void Fingers(params Touch[] touches)
+	{
+		Input.SetTouches(touches);
+		EngineHost.Step();
+	}
+
+	// two fingers on a line through the screen's middle, put down, moved apart to each distance a frame, lifted
+	static void Pinch(params float[] distances)
+	{
+		Fingers(Finger(400 - distances[0] / 2, 200, TouchPhase.Began), Finger(400 + distances[0] / 2, 200, TouchPhase.Began));
+		foreach (float d in distances) Fingers(Finger(400 - d / 2, 200, TouchPhase.Moved), Finger(400 + d / 2, 200, TouchPhase.Moved));
+		Fingers();
+	}
+
 	static void Wheel(float delta)
 	{
 		Input.SetAxis("Mouse ScrollWheel", delta);
@@ -189,6 +206,19 @@ public class ControlsTests : TestBase
 		Assert.Equal(home.x - 0.2f, cam.transform.position.x, 3);
 		Program.Press("Resume");
 
+		// on a phone: a tap sends "Switch" to what it hits, a swipe moves the camera within its bounds
+		Input.touchSupported = true;
+		Vector3 at = cam.WorldToScreenPoint(gun.transform.position);
+		heard.log.Clear();
+		Fingers(Finger(at.x, at.y, TouchPhase.Began));
+		Fingers(Finger(at.x, at.y, TouchPhase.Ended));
+		Fingers();
+		Assert.Contains("Switch", heard.log);
+		for (int i = 0; i < 5; i++) Fingers(Finger(400 - 10 * i, 200, i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+		Fingers(Finger(360, 200, TouchPhase.Ended));
+		Fingers();
+		Assert.Equal(home.x + 0.2f, cam.transform.position.x, 3);
+
 		// the base's bar: the file's own example, 30 of 120 with width 30 gives 5.5
 		Base b = Base.instance;
 		b._baseHealth = 120;
@@ -211,6 +241,16 @@ public class ControlsTests : TestBase
 		Assert.True(EngineHost.RunUntil(() => heard.log.Any(e => e[0] == '-'), 1200));
 		string left = heard.log.First(e => e[0] == '-');
 		Assert.Equal("+" + left.Substring(1), heard.log.First(e => e.EndsWith(left.Substring(1))));
+
+		// after the pause menu's Home the next game's camera answers: fingers spreading zoom in, closing zoom out
+		Program.Press("PauseButton");
+		Program.Press("Home");
+		EngineHost.Step();
+		Program.OpenGame();
+		Pinch(200f, 210f, 220f, 230f);
+		Assert.Equal(3.9f, Camera.main.orthographicSize, 3);
+		Pinch(230f, 220f, 210f);
+		Assert.Equal(4.3f, Camera.main.orthographicSize, 3);
 	}
 
 	[Fact]

@@ -30,6 +30,12 @@ namespace UnityEngine
 			held[button] = pressed;
 			if (pressed) down[button] = true; else up[button] = true;
 		}
+		// as on a phone, the first touch's position is also the mouse position; the touches stay until the host sets others
+		public static void SetTouches(params Touch[] touches)
+		{
+			current = (Touch[])touches.Clone();
+			if (touches.Length > 0) mousePosition = touches[0].position;
+		}
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
