@@ -85,8 +85,11 @@ public class LookAndSoundTests : TestBase, IDisposable
 		Assert.True(ui.isPlaying);
 		Program.Press("CloseShop");
 
-		// SoundObject on the camera: a played clip lives on a child of it until its end, fades, stops
-		SoundObject.SoundInfo hit = SoundObject.PlaySound_ReturnInfo("Hit", 0.8f, 1, false, true);
+		// SoundObject on the camera: a sound under Resources/Sounds (the tests' own 0.05 s WAV) lives on a child of it until
+		// its end, fades, stops; a name with no file is no sound
+		Assert.True(SoundObject.bSoundExists("Click"));
+		Assert.False(SoundObject.bSoundExists("Hit"));
+		SoundObject.SoundInfo hit = SoundObject.PlaySound_ReturnInfo("Click", 0.8f, 1, false, true);
 		Assert.Same(Camera.main.transform, hit.gObj.transform.parent);
 		Assert.True(hit.source.isPlaying);
 		SoundObject.FadeSound(hit, 0.2f, 0.5f);
@@ -98,9 +101,9 @@ public class LookAndSoundTests : TestBase, IDisposable
 		SoundObject.PlaySound("Click", 1f);
 		Transform click = Camera.main.transform.Find("Audio:Click");
 		Assert.NotNull(click);
-		EngineHost.Step(80);
+		EngineHost.Step(30);
 		Assert.NotNull(Camera.main.transform.Find("Audio:Click"));
-		EngineHost.Step(20);
+		EngineHost.Step(5);
 		Assert.Null(Camera.main.transform.Find("Audio:Click"));
 
 		// the guns on the field: the placing sound first, then their shots once the waves come

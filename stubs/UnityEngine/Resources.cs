@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (engine not available here): assets from ./Resources.
+// Stand-in for UnityEngine.Resources, TextAsset and ScriptableObject (engine not available here): assets from ./Resources, sounds from WAV files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +25,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static readonly string[] textExt = { ".xml", ".txt", ".json", ".csv", ".bytes", ".html", ".htm", ".yaml" };
-		static readonly string[] audioExt = { ".wav", ".ogg", ".mp3", ".aif", ".aiff" };
+		static readonly string[] audioExt = { ".wav" };
 
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -48,7 +48,6 @@ namespace UnityEngine
 					if (o != null) return o;
 				}
 			}
-			if (path.StartsWith("Sounds/") && type.IsAssignableFrom(typeof(AudioClip))) return Clip(path);
 			return null;
 		}
 
@@ -92,7 +91,7 @@ namespace UnityEngine
 			if (Array.IndexOf(textExt, ext) >= 0 && type.IsAssignableFrom(typeof(TextAsset)))
 				return Cached("text:" + Rel(file), () => Text(file));
 			if (Array.IndexOf(audioExt, ext) >= 0 && type.IsAssignableFrom(typeof(AudioClip)))
-				return Clip(Rel(file).Substring(0, Rel(file).Length - ext.Length));
+				return Cached("clip:" + Rel(file), () => Clip(file));
 			return null;
 		}
 
@@ -102,9 +101,19 @@ namespace UnityEngine
 			return new TextAsset { name = Path.GetFileNameWithoutExtension(file), bytes = b, text = new StreamReader(new MemoryStream(b), true).ReadToEnd() };
 		}
 
-		static Object Clip(string path)
+		// a WAV file: channels, rate and frame size from its "fmt " chunk, the length from its "data" chunk
+		static Object Clip(string file)
 		{
-			return Cached("clip:" + path, () => AudioClip.Create(Path.GetFileName(path), 44100, 1, 44100, false));
+			byte[] b = File.ReadAllBytes(file);
+			if (b.Length < 12 || Encoding.ASCII.GetString(b, 0, 4) != "RIFF" || Encoding.ASCII.GetString(b, 8, 4) != "WAVE") return null;
+			int channels = 0, rate = 0, frame = 0, samples = 0;
+			for (int i = 12; i + 8 <= b.Length; i += 8 + (BitConverter.ToInt32(b, i + 4) + 1) / 2 * 2)
+			{
+				string id = Encoding.ASCII.GetString(b, i, 4);
+				if (id == "fmt ") { channels = BitConverter.ToInt16(b, i + 10); rate = BitConverter.ToInt32(b, i + 12); frame = BitConverter.ToInt16(b, i + 20); }
+				if (id == "data" && frame > 0) samples = BitConverter.ToInt32(b, i + 4) / frame;
+			}
+			return AudioClip.Create(Path.GetFileNameWithoutExtension(file), samples, channels, rate, false);
 		}
 
 		static Object Folder(string path, Type type)
