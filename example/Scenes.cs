@@ -288,7 +288,7 @@ public static class Scenes
 		Btn("TooltipButton", hud, () => fader.openTooltip());
 
 		Btn("Resume", pause, () => controls.PlayPause(), () => menu.ActiveGameControls(), () => menu.EnableTouchControl());
-		Btn("Home", pause, () => menu.goHome());
+		Btn("Home", pause, () => menu.goHome(), () => menu.EnableTouchControl());
 		Btn("Restart", pause, () => menu.EnableTouchControl(), () => action.LetDown());
 		Btn("MusicOff", pause, () => menu.SetVolumeMusic(0f));
 		Btn("SoundOff", pause, () => menu.SetVolumeSound(0f));

@@ -64,6 +64,7 @@ public class GameTests : TestBase
 		Program.Press("Restart");
 		EngineHost.Step(2);
 		Assert.Equal(1, UnCrack.GetInt("LeaderBoardActive"));
+		Assert.True(CamController.active); // the pause took the camera, the restart gives it back
 		Program.PlayTutorialStart();
 		EngineHost.RunUntil(() => AppState.CurrentWave >= 2, 5000);
 		int wave = PlayerPrefs.GetInt("WaveNumber"), saved = UnCrack.GetInt("WaveNumberSave");
