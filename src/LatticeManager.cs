@@ -127,10 +127,10 @@ public class LatticeManager : MonoBehaviour
 
 		private void AddTowerField(GameObject aTower, float TowerRadius)
 		{
-			int Distance_Left = Mathf.FloorToInt(pos.x - TowerRadius);
-			int Distance_Right = Mathf.CeilToInt(pos.x + TowerRadius);
-			int Distance_Bottom = Mathf.FloorToInt(pos.z - TowerRadius);
-			int Distance_Top = Mathf.CeilToInt(pos.z + TowerRadius);
+			int Distance_Left = Mathf.FloorToInt(this.x - TowerRadius / this.size);
+			int Distance_Right = Mathf.CeilToInt(this.x + TowerRadius / this.size);
+			int Distance_Bottom = Mathf.FloorToInt(this.y - TowerRadius / this.size);
+			int Distance_Top = Mathf.CeilToInt(this.y + TowerRadius / this.size);
 
 			for(int ShiftX = Distance_Left; ShiftX <= Distance_Right; ShiftX++)
 			{
@@ -149,10 +149,10 @@ public class LatticeManager : MonoBehaviour
 
 		private void RemoveFromTowerField(GameObject aTower, float TowerRadius)
 		{
-			int Distance_Left = Mathf.FloorToInt(pos.x - TowerRadius);
-			int Distance_Right = Mathf.CeilToInt(pos.x + TowerRadius);
-			int Distance_Bottom = Mathf.FloorToInt(pos.z - TowerRadius);
-			int Distance_Top = Mathf.CeilToInt(pos.z + TowerRadius);
+			int Distance_Left = Mathf.FloorToInt(this.x - TowerRadius / this.size);
+			int Distance_Right = Mathf.CeilToInt(this.x + TowerRadius / this.size);
+			int Distance_Bottom = Mathf.FloorToInt(this.y - TowerRadius / this.size);
+			int Distance_Top = Mathf.CeilToInt(this.y + TowerRadius / this.size);
 
 			for(int ShiftX = Distance_Left; ShiftX <= Distance_Right; ShiftX++)
 			{
@@ -215,9 +215,15 @@ public class LatticeManager : MonoBehaviour
 
 	public void DeleteMonster(GameObject aMonster)
 	{
+		Square LastSquare;
+		if(this.SquaresForMonsters.TryGetValue(aMonster.GetInstanceID(), out LastSquare))
+		{
+			LastSquare.RemoveMonster(aMonster, false);
+			this.SquaresForMonsters.Remove(aMonster.GetInstanceID());
+		}
 		Vector3 pos = aMonster.transform.position;
-		int posx = Mathf.FloorToInt(pos.x / SquareSize);
-		int posz = Mathf.FloorToInt(pos.z / SquareSize);
+		int posx = Mathf.FloorToInt((pos.x - BottomLeftCorner.x) / SquareSize);
+		int posz = Mathf.FloorToInt((pos.z - BottomLeftCorner.z) / SquareSize);
 		
 		if((posx >= Dimension_X) || (posx < 0) || (posz >= Dimension_Y) || (posz < 0))
 		{
@@ -231,8 +237,8 @@ public class LatticeManager : MonoBehaviour
 	{
 		int MonsterID= aMonster.GetInstanceID();
 		Vector3 pos = aMonster.transform.position;
-		int posx = Mathf.FloorToInt(pos.x / SquareSize);
-		int posz = Mathf.FloorToInt(pos.z / SquareSize);
+		int posx = Mathf.FloorToInt((pos.x - BottomLeftCorner.x) / SquareSize);
+		int posz = Mathf.FloorToInt((pos.z - BottomLeftCorner.z) / SquareSize);
 
 		if((posx >= Dimension_X) || (posx < 0) || (posz >= Dimension_Y) || (posz < 0))
 		{
@@ -270,8 +276,8 @@ public class LatticeManager : MonoBehaviour
 	public void AddTower(GameObject aTower, float TowerRadius)
 	{
 		Vector3 pos = aTower.transform.position;
-		int posx = Mathf.FloorToInt(pos.x / SquareSize);
-		int posz = Mathf.FloorToInt(pos.z / SquareSize);
+		int posx = Mathf.FloorToInt((pos.x - BottomLeftCorner.x) / SquareSize);
+		int posz = Mathf.FloorToInt((pos.z - BottomLeftCorner.z) / SquareSize);
 
 		this.Lattice[posx][posz].AddTower(aTower, TowerRadius);
 	}
@@ -279,8 +285,8 @@ public class LatticeManager : MonoBehaviour
 	public void RemoveTower(GameObject aTower, float TowerRadius)
 	{
 		Vector3 pos = aTower.transform.position;
-		int posx = Mathf.FloorToInt(pos.x / SquareSize);
-		int posz = Mathf.FloorToInt(pos.z / SquareSize);
+		int posx = Mathf.FloorToInt((pos.x - BottomLeftCorner.x) / SquareSize);
+		int posz = Mathf.FloorToInt((pos.z - BottomLeftCorner.z) / SquareSize);
 		
 		this.Lattice[posx][posz].RemoveTower(aTower, TowerRadius);
 	}

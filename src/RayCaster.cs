@@ -94,6 +94,10 @@ public class RayCaster : MonoBehaviour
 			else prevScreenPoint = Vector2.zero;
 		}
 
+		// a new pinch measures from its own fingers
+		if ( Input.touchCount == 2 && ( Input.touches[0].phase == TouchPhase.Began || Input.touches[1].phase == TouchPhase.Began ) )
+			prevTwoPointsDistance = Vector2.Distance( Input.touches[0].position, Input.touches[1].position );
+
 		// two finger twist
 		if ( Input.touchCount == 2 && Input.touches[0].phase == TouchPhase.Moved && Input.touches[1].phase == TouchPhase.Moved ) 
 		{

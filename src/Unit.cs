@@ -154,12 +154,12 @@ public class Unit : MonoBehaviour
 	protected virtual void Attack (GameObject target, float TargetHealth)
 	{	if (ValidateTarget(target, TargetHealth)) {
 			if (!doDamage){
-				if  (audCont.CanBePlayed(AudioEvent.OnAttack)) {
+				if  (audCont != null && audCont.CanBePlayed(AudioEvent.OnAttack)) {
 					audCont.AddToQueue (AudioEvent.OnAttack, true);
 				}
 				doDamage = true;
 			}else {
-				if (audCont.playing == null || audCont.playing.ev == AudioEvent.OnAttack){
+				if (audCont == null || audCont.playing == null || audCont.playing.ev == AudioEvent.OnAttack){
 					doDamage = false;
 					DoDamage(target, TargetHealth);
 				}

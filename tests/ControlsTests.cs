@@ -253,6 +253,9 @@ public class ControlsTests : TestBase
 		Assert.Equal(3.9f, Camera.main.orthographicSize, 3);
 		Pinch(230f, 220f, 210f);
 		Assert.Equal(4.3f, Camera.main.orthographicSize, 3);
+		// a pinch put down wider than the last one ended moves from its own start: out by 10
+		Pinch(300f, 290f);
+		Assert.Equal(4.5f, Camera.main.orthographicSize, 3);
 	}
 
 	[Fact]
@@ -333,6 +336,11 @@ public class ControlsTests : TestBase
 			m.SquareSize = 1f;
 			m.Dimension_X = 15;
 			m.Dimension_Y = 9;
+			LatticeManager wide = new GameObject("WideLattice").AddComponent<LatticeManager>();
+			wide.SquareSize = 2f;
+			wide.BottomLeftCorner = new Vector3(-4f, 0f, 0f);
+			wide.Dimension_X = 8;
+			wide.Dimension_Y = 5;
 		});
 		EngineHost.LoadScene("lattice");
 		LatticeManager lattice = GameObject.Find("GameManager").GetComponent<LatticeManager>();
@@ -362,5 +370,15 @@ public class ControlsTests : TestBase
 		creep.transform.position = new Vector3(1.5f, 0f, 0.5f);
 		lattice.CheckMonster(creep);
 		Assert.Equal(4, a.log.Count);
+
+		// squares of 2 from a corner at x -4: the far gun stands in square 5, its field of radius 2 is squares 4..6 (x 4..10)
+		GameObject.Find("WideLattice").GetComponent<LatticeManager>().AddTower(far, 2f);
+		b.log.Clear();
+		foreach (float x in new[] { 3.5f, 4.5f, 10.5f })
+		{
+			creep.transform.position = new Vector3(x, 0f, 1.5f);
+			GameObject.Find("WideLattice").GetComponent<LatticeManager>().CheckMonster(creep);
+		}
+		Assert.Equal(new[] { "+" + id, "-" + id }, b.log);
 	}
 }

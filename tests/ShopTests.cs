@@ -44,6 +44,8 @@ public class ShopTests : TestBase
 		UnCrack.SetInt("WaveNumberSave", 1);
 		StartGame();
 		OpenShop();
+		// this gun comes with no sounds of its own: it shoots all the same
+		Object.DestroyImmediate(GameObject.Find("PvoButton").GetComponent<ShopButton>().tower.GetComponent<AudioController>());
 		PressTower("PvoButton");
 		Assert.Equal(20f, Player.experience.balance);
 		GameObject tower = CreateTower.HoldTower;
