@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Source.Scripts.HelpTools;
 using UnityEngine;
-using System.Threading;
 using System.IO;
 using Object = UnityEngine.Object;
 using Time = UnityEngine.Time;
@@ -100,8 +99,7 @@ public class SaveLoad : MonoBehaviour
 
     public void SaveGame()
     {
-        Thread ts = new Thread(SaveGameTread);
-        ts.Start();
+        SaveGameTread();
     }
 
     void SaveGameTread()

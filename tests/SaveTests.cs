@@ -12,7 +12,7 @@ public class SaveTests : TestBase
 {
 	static string CloudFile { get { return Path.Combine(Application.persistentDataPath, "SavedGames", "Stats.sav"); } }
 
-	// SaveLoad saves on its own thread and ends by committing CloudData to the "Stats" saved game (frames go on meanwhile)
+	// SaveLoad's save ends by asking to commit CloudData to the "Stats" saved game, answered on later frames
 	static void WaitForCloud(Func<bool> written)
 	{
 		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return written(); }, 10000));
@@ -66,8 +66,12 @@ public class SaveTests : TestBase
 		Program.Press("PauseButton");
 		string towers = Towers();
 		Assert.Contains("(3.5, 0.0, 3.5) L3 P7 True3", towers);
-		SaveAndWait(() => GameObject.Find("GameManager").GetComponent<ParamsSaverAfterWave>().save());
-		foreach (string f in new[] { SaveLoad.ws_PathObf, SaveLoad.fbWs_PathObf, SaveLoad.iWs_PathObf }) Assert.True(File.Exists(f));
+		SaveAndWait(() =>
+		{
+			GameObject.Find("GameManager").GetComponent<ParamsSaverAfterWave>().save();
+			// made on the game thread: the files are there when the after-wave save returns
+			foreach (string f in new[] { SaveLoad.ws_PathObf, SaveLoad.fbWs_PathObf, SaveLoad.iWs_PathObf }) Assert.True(File.Exists(f));
+		});
 
 		Relaunch();
 		StartGame();

@@ -40,7 +40,7 @@ public class ShopTests : TestBase
 	public void J3_BoughtTowerLandsOnAFreeCellThatKeepsThePathOpenAndShoots()
 	{
 		UnCrack.SetFloat("Experiance", 30f);
-		// a returning player whose wave 1 is saved: it is replayed with no after-wave save (whose thread would outlive the test)
+		// a returning player whose wave 1 is saved: it is replayed with no after-wave save
 		UnCrack.SetInt("WaveNumberSave", 1);
 		StartGame();
 		OpenShop();

@@ -1,9 +1,11 @@
-// Stand-in for UnityEngine.Debug and LogType (engine not available here): console, EngineHost.Logs and the log callback.
+// Stand-in for UnityEngine.Debug, LogType and UnityException (engine not available here): console, EngineHost.Logs and the log callback.
 using System;
 
 namespace UnityEngine
 {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 
 	public static class Debug
 	{

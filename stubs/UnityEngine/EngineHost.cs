@@ -1,6 +1,7 @@
 // Stand-in engine host (not a Unity API): player loop, script callbacks, scene loading and resets for the stand-in engine.
 using System;
 using System.Threading;
+using System.Runtime.ExceptionServices;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -18,7 +19,7 @@ namespace UnityEngine
 		internal static readonly List<Camera> cameras = new List<Camera>();
 		static readonly List<Object> toDestroy = new List<Object>();
 		static readonly List<(Object obj, double due)> delayed = new List<(Object, double)>();
-		// threads a script starts (SaveLoad's save) carry the frame's execution context; each runs to its end
+		// threads a script starts carry the frame's execution context; each runs to its end
 		// before the next frame, so a run repeats exactly and no thread outlives the scene it reads
 		static readonly HashSet<Thread> workers = new HashSet<Thread>();
 		static readonly AsyncLocal<object> frameFlow = new AsyncLocal<object>(change =>
@@ -27,6 +28,21 @@ namespace UnityEngine
 			if (!change.ThreadContextChanged || t.IsThreadPoolThread || t.IsBackground) return;
 			lock (workers) if (change.CurrentValue != null) workers.Add(t);
 		});
+		// as in Unity, such a thread may not call the engine's main-thread APIs, and an exception that ends it is logged
+		// while the game goes on
+		static EngineHost()
+		{
+			ExceptionHandling.SetUnhandledExceptionHandler(e =>
+			{
+				lock (workers) if (!workers.Contains(Thread.CurrentThread)) return false;
+				Debug.LogException(e);
+				return true;
+			});
+		}
+		internal static void MainThreadOnly(string name)
+		{
+			lock (workers) if (workers.Contains(Thread.CurrentThread)) throw new UnityException(name + " can only be called from the main thread.");
+		}
 		static void JoinWorkers()
 		{
 			Thread[] list;

@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		const string FileName = "playerprefs.txt";
 		static Dictionary<string, object> data;
-		// the game calls it from its own threads too (SaveLoad)
+		// the main thread's alone, as in Unity: a thread a script starts gets a UnityException
 		static readonly object gate = new object();
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, FileName); } }
@@ -20,6 +20,7 @@ namespace UnityEngine
 		{
 			get
 			{
+				EngineHost.MainThreadOnly("PlayerPrefs");
 				if (data != null) return data;
 				data = new Dictionary<string, object>();
 				if (!File.Exists(FilePath)) return data;
