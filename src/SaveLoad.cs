@@ -67,7 +67,7 @@ public class SaveLoad : MonoBehaviour
 
     public long playedTime
     {
-        get { return this.PlayedTime + (long)(Time.time - this.startTime); }
+        get { return this.PlayedTime + TimeSpan.FromSeconds(Time.time - this.startTime).Ticks; }
         set { this.PlayedTime = value; }
     }
 
@@ -84,7 +84,7 @@ public class SaveLoad : MonoBehaviour
                 }
                 else
                 {
-                    this.PlayedTime = UnCrack.GetInt("PlayedTime", 0);
+                    this.PlayedTime = UnCrack.GetInt("PlayedTime", 0) * TimeSpan.TicksPerSecond;
                 }
             }
             else
@@ -105,7 +105,7 @@ public class SaveLoad : MonoBehaviour
     void SaveGameTread()
     {
         UnCrack.SetInt("MonstersKilled", (int)AppState.killedMonsters);
-        UnCrack.SetInt("PlayedTime", (int)this.playedTime);
+        UnCrack.SetInt("PlayedTime", (int)(this.playedTime / TimeSpan.TicksPerSecond));
 
         if (File.Exists(ws_PathObf) || File.Exists(iWs_PathObf))
         {
@@ -273,8 +273,9 @@ public class SaveLoad : MonoBehaviour
         {
             Serializator.SaveXml(iWs, iWs_Path);
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
 

@@ -20,9 +20,9 @@ public static class Serializator
                 stream.Close();
             }
         }
-        catch (UnauthorizedAccessException)
+        catch (UnauthorizedAccessException e)
         {
-
+            Debug.LogException(e);
         }
     }
 
@@ -31,7 +31,7 @@ public static class Serializator
     {
         Type[] types = { typeof(Tower), typeof(ShopItemSaved), typeof(BoostSaved), typeof(BoostButtonSaved), typeof(SkillButtonSaved) };
         XmlSerializer serializer = new XmlSerializer(typeof(WorldState), types);
-        FileStream stream = new FileStream(datapath, FileMode.Open);
+        using FileStream stream = new FileStream(datapath, FileMode.Open);
         XmlTextReader reader = new XmlTextReader(stream);
         reader.XmlResolver = null;
         WorldState returned = serializer.Deserialize(reader) as WorldState;
@@ -57,7 +57,7 @@ public static class Serializator
     {
         Type[] types = { typeof(TowerObf), typeof(ShopItemSavedObf), typeof(BoostButtonSavedObf), typeof(SkillButtonSavedObf) };
         XmlSerializer serializer = new XmlSerializer(typeof(WorldStateUnCrack), types);
-        FileStream stream = new FileStream(datapath, FileMode.Open);
+        using FileStream stream = new FileStream(datapath, FileMode.Open);
         XmlTextReader reader = new XmlTextReader(stream);
         reader.XmlResolver = null;
         WorldStateUnCrack returned = serializer.Deserialize(reader) as WorldStateUnCrack;
