@@ -36,6 +36,7 @@ public class ButtonsReactions_GI : MonoBehaviour {
 		string CutLocale = ReminderDate.ToString("G", DateTimeFormatInfo.InvariantInfo);
 		
 		PlayerPrefs.SetString("NextReminderDate", CutLocale);
+		PlayerPrefs.Save();
 		this.CloseDialog();
 	}
 }
