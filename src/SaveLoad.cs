@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Source.Scripts.HelpTools;
 using UnityEngine;
-using System.Threading;
 using System.IO;
 using Object = UnityEngine.Object;
 using Time = UnityEngine.Time;
@@ -68,7 +67,7 @@ public class SaveLoad : MonoBehaviour
 
     public long playedTime
     {
-        get { return this.PlayedTime + (long)(Time.time - this.startTime); }
+        get { return this.PlayedTime + TimeSpan.FromSeconds(Time.time - this.startTime).Ticks; }
         set { this.PlayedTime = value; }
     }
 
@@ -85,7 +84,7 @@ public class SaveLoad : MonoBehaviour
                 }
                 else
                 {
-                    this.PlayedTime = UnCrack.GetInt("PlayedTime", 0);
+                    this.PlayedTime = UnCrack.GetInt("PlayedTime", 0) * TimeSpan.TicksPerSecond;
                 }
             }
             else
@@ -100,14 +99,13 @@ public class SaveLoad : MonoBehaviour
 
     public void SaveGame()
     {
-        Thread ts = new Thread(SaveGameTread);
-        ts.Start();
+        SaveGameTread();
     }
 
     void SaveGameTread()
     {
         UnCrack.SetInt("MonstersKilled", (int)AppState.killedMonsters);
-        UnCrack.SetInt("PlayedTime", (int)this.playedTime);
+        UnCrack.SetInt("PlayedTime", (int)(this.playedTime / TimeSpan.TicksPerSecond));
 
         if (File.Exists(ws_PathObf) || File.Exists(iWs_PathObf))
         {
@@ -275,8 +273,9 @@ public class SaveLoad : MonoBehaviour
         {
             Serializator.SaveXml(iWs, iWs_Path);
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
 
