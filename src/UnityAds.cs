@@ -20,6 +20,7 @@ public class UnityAds : MonoBehaviour
     public bool UseChartboost = true;
 
     public bool isReady { get; private set; }
+    private bool videoCompleted;
     [SerializeField]
     private string gameId = "YOUR_UNITY_ADS_GAME_ID";
 
@@ -51,6 +52,12 @@ public class UnityAds : MonoBehaviour
         Chartboost.didFailToLoadInPlay += didFailToLoadInPlay;
         Chartboost.didPauseClickForConfirmation += didPauseClickForConfirmation;
         Chartboost.willDisplayVideo += willDisplayVideo;
+    }
+
+    void OnEnable()
+    {
+        if (UseChartboost == true)
+            AddChartBoostEvents();
     }
 
     void OnDisable()
@@ -170,6 +177,10 @@ public class UnityAds : MonoBehaviour
     void didCloseRewardedVideo(CBLocation location)
     {
         mc.EnablelTouchAndEsc();
+        // closed before its end: no completion comes to resume the game
+        if (!videoCompleted)
+            AppState.showingUnityAds = false;
+        videoCompleted = false;
         Debug.Log("didCloseRewardedVideo: " + location);
         Camera.main.gameObject.GetComponent<AudioSource>().volume = AppState.musicVolume;
     }
@@ -193,6 +204,7 @@ public class UnityAds : MonoBehaviour
 
     void didCompleteRewardedVideo(CBLocation location, int reward)
     {
+        videoCompleted = true;
         Chartboost.cacheRewardedVideo(cbLocation);
         Debug.Log(string.Format("didCompleteRewardedVideo: reward {0} at location {1}", reward, location));
         StartCoroutine(DelayUnityAdsRelease());
@@ -241,7 +253,6 @@ public class UnityAds : MonoBehaviour
         if (UseChartboost==true)
 	    {
             cbLocation = CBLocation.Default;
-            AddChartBoostEvents();
             Chartboost.cacheRewardedVideo(cbLocation);
 	    }
         else

@@ -64,6 +64,21 @@ public class StoreTests : TestBase
 		EngineHost.Step();
 		Assert.Null(GameObject.Find("VideoPanel"));
 		Assert.False(AppState.VideoAdMode);
+
+		// the HUD switched off and on (as a menu toggle would) still hears the video; closed before its end, play goes on unpaid
+		GameObject hud = GameObject.Find("HUD");
+		hud.SetActive(false);
+		hud.SetActive(true);
+		EngineHost.Step();
+		Program.Press("Free");
+		Assert.True(EngineHost.RunUntil(() => !AppState.showingUnityAds, 60));
+		Assert.Equal(2f, Player.nanometals.balance);
+		Chartboost.closeNextVideoEarly = true;
+		Program.Press("Free");
+		EngineHost.Step(2);
+		Assert.False(AppState.showingUnityAds);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(2f, Player.nanometals.balance);
 	}
 
 	[Fact]

@@ -18,6 +18,8 @@ namespace ChartboostSDK
 	public static class Chartboost
 	{
 		private static readonly HashSet<CBLocation> cachedRewardedVideos = new HashSet<CBLocation>();
+		// the player closes the next rewarded video before its end (tests set it): no completion comes
+		public static bool closeNextVideoEarly;
 
 		public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
 		public static event Action<CBLocation> didDismissInterstitial;
@@ -68,7 +70,8 @@ namespace ChartboostSDK
 			willDisplayVideo?.Invoke(location);
 			didDisplayRewardedVideo?.Invoke(location);
 			Debug.Log("Chartboost: rewarded video played at " + location);
-			didCompleteRewardedVideo?.Invoke(location, 1);
+			if (!closeNextVideoEarly) didCompleteRewardedVideo?.Invoke(location, 1);
+			closeNextVideoEarly = false;
 			didDismissRewardedVideo?.Invoke(location);
 			didCloseRewardedVideo?.Invoke(location);
 		}
