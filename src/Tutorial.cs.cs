@@ -310,12 +310,12 @@ public class Tutorial : MonoBehaviour
             float t0 = Time.realtimeSinceStartup;
             bool bRepeat = false;
 
-            // A result that does not parse as a DateTime becomes "ERROR", which is treated as a
-            // connection error and hides the nano reward.
+            // A result that is neither a DateTime nor the "WRONG" (try again) marker becomes
+            // "ERROR", which is treated as a connection error and hides the nano reward.
             string TimeInfo = TimeFunctions.NetTime;
             DateTime wdt;
             bool TimeInfoOk = DateTime.TryParse(TimeInfo, out wdt);
-            if (!TimeInfoOk)
+            if (!TimeInfoOk && !TimeInfo.Contains("WRONG"))
                 TimeInfo = "ERROR";
             // waiting the adequate answer during given time
                 if (!TimeInfo.Contains("ERROR"))

@@ -215,15 +215,21 @@ public class SocialTests : TestBase
 	}
 
 	[Fact]
-	public void NetTimeIsWrongWithoutAnAnswerAndTheSharePanelThenPromisesNoReward()
+	public void NetTimeIsWrongWithoutAnAnswerAndTheSharePanelAsksAgainUntilItAnswers()
 	{
-		TimeFunctions.NtpPort = SilentPort();
+		int port = SilentPort();
+		TimeFunctions.NtpPort = port;
 		Assert.Equal("_WRONG", TimeFunctions.NetTime);
 		StartQuietGame();
-		Defeat();
-		Assert.Equal("Share your result with your friends!", GameObject.Find("Description").GetComponent<Text>().text);
-		Assert.Null(AppState.TimeStamp);
-		Assert.False(AppState.bShowNano);
+		// the base falls: the first read gets no answer, a read 0.3 s later does
+		AppState.NumOfDefeats = 1;
+		Base.instance.health = 0;
+		EngineHost.Step();
+		using (new NtpServer(port))
+			Assert.True(EngineHost.RunUntil(() => GameObject.Find("SocialMenu") != null, 300));
+		Assert.Equal("Share your result and get 1 nanometal!", GameObject.Find("Description").GetComponent<Text>().text);
+		Assert.True(DateTime.UtcNow - DateTime.Parse(AppState.TimeStamp, DateTimeFormatInfo.InvariantInfo) < TimeSpan.FromMinutes(1));
+		Assert.True(AppState.bShowNano);
 	}
 
 	[Fact]
