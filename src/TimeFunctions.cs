@@ -88,7 +88,7 @@ public static class TimeFunctions
       var Rtn = networkDateTime.ToString("G", DateTimeFormatInfo.InvariantInfo);
 
       DateTime parsedDateTime;
-      if (!DateTime.TryParse(Rtn, out parsedDateTime))
+      if (!DateTime.TryParse(Rtn, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out parsedDateTime))
           Rtn = "_WRONG";
 
       return Rtn;

@@ -7,6 +7,7 @@
  * ignore the back key.
  */
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 using Utils.Misc;
@@ -314,7 +315,7 @@ public class Tutorial : MonoBehaviour
             // "ERROR", which is treated as a connection error and hides the nano reward.
             string TimeInfo = TimeFunctions.NetTime;
             DateTime wdt;
-            bool TimeInfoOk = DateTime.TryParse(TimeInfo, out wdt);
+            bool TimeInfoOk = DateTime.TryParse(TimeInfo, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out wdt);
             if (!TimeInfoOk && !TimeInfo.Contains("WRONG"))
                 TimeInfo = "ERROR";
             // waiting the adequate answer during given time

@@ -212,6 +212,20 @@ public class SocialTests : TestBase
 		Assert.Equal(1, AppState.nAwards);
 		Assert.False(AppState.bNanoWait);
 		Assert.All(icons, icon => Assert.True(icon.activeSelf));
+
+		// a device with day-first dates reads the invariant stamps alike: 23 hours on, the same day's count goes on
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+		try
+		{
+			DateTime stamp = new DateTime(2025, 1, 13, 12, 0, 0);
+			AppState.TimeStamp = stamp.ToString("G", DateTimeFormatInfo.InvariantInfo);
+			AppState.LastNano = stamp.AddHours(-23).ToString("G", DateTimeFormatInfo.InvariantInfo);
+			Program.Press("Facebook");
+			Program.Press("Post");
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(2, AppState.nAwards);
 	}
 
 	[Fact]

@@ -452,7 +452,7 @@ namespace Assets.Source.Scripts.SocialsTools {
       DateTime LastTime = DateTime.Now;
 
 
-      var t = DateTime.TryParse(TimeString, out CurrentTime);
+      var t = DateTime.TryParse(TimeString, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out CurrentTime);
 
       if (!t)
       {
@@ -462,7 +462,7 @@ namespace Assets.Source.Scripts.SocialsTools {
       }
 
       //------------ check if a day has passed and if so sets time value for a new day -----
-      DateTime.TryParse(AppState.LastNano, out LastTime);
+      DateTime.TryParse(AppState.LastNano, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out LastTime);
       var dif = CurrentTime.Subtract(LastTime);
       timeInterval = dif.TotalHours;
 
