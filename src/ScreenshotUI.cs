@@ -1,9 +1,9 @@
 /*
  * Shows or hides this object each frame according to isShowNeed, and prepares screenshot posts.
  * TakeScreenshot captures the screen through AppState and shows the image in postDialog. It sets
- * the dialog title from Vocabulary text 0 for FB or 1 for VK, and subscribes a one-shot handler to
- * the post button. The handler unsubscribes itself, then posts the message text to that network's
- * wall; any other socType opens the dialog with no handler.
+ * the dialog title from Vocabulary text 0 for FB or 1 for VK, and sets a one-shot handler on the
+ * post button in place of any earlier one. The handler unsubscribes itself, then posts the message
+ * text to that network's wall; any other socType opens the dialog with no handler.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,11 +51,11 @@ public class ScreenshotUI : MonoBehaviour
         switch (socType)
         {
             case "FB":
-                postDialog.OnPostBtnClick += PostScrenshotFB;
+                postDialog.OnPostBtnClick = PostScrenshotFB;
                 postDialog.title.text = thisVoc.text[0];
                 break;
             case "VK":
-                postDialog.OnPostBtnClick += PostScreenshotVK;
+                postDialog.OnPostBtnClick = PostScreenshotVK;
                 postDialog.title.text = thisVoc.text[1];
                 break;
         }

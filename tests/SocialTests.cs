@@ -94,10 +94,15 @@ public class SocialTests : TestBase
 		Assert.Equal(AppState.screenShot.EncodeToPNG(), photo.data);
 		Assert.Equal("My base", vk.posts[1].message);
 		Assert.Equal(photo.id.ToString(), vk.posts[1].attachments);
+		// a VK dialog closed unposted leaves no post behind for the next one
+		Program.Press("ScreenshotVK");
+		Program.Press("Cancel");
 		Program.Press("ScreenshotFB");
 		Assert.Equal("Post to Facebook", GameObject.Find("Title").GetComponent<Text>().text);
 		Program.Press("Post");
 		Assert.Contains("&description=My+base&", Application.openedUrls.Last());
+		EngineHost.Step(60);
+		Assert.Equal(2, vk.posts.Count);
 	}
 
 	[Fact]
