@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using com.playGenesis.VkUnityPlugin;
 using UnityEngine;
 using UnityEngine.UI;
@@ -183,6 +184,17 @@ public class SocialTests : TestBase
 		DateTime due = DateTime.Now.AddSeconds(seconds + 30);
 		Assert.Equal(DayOfWeek.Friday, due.DayOfWeek);
 		Assert.InRange(due.TimeOfDay, TimeSpan.Zero, TimeSpan.FromMinutes(1));
+
+		// set for a minute from now and enabled again: due in a minute, not a week later
+		EngineHost.LoadScene(0);
+		PushNotify push = UnityEngine.Object.FindObjectOfType<PushNotify>();
+		object message = typeof(PushNotify).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(push);
+		DateTime at = DateTime.Now.AddMinutes(1);
+		foreach (var (field, value) in new (string, object)[] { ("_dayOfWeek", at.DayOfWeek), ("_hours", at.Hour), ("_minutes", at.Minute), ("_seconds", at.Second) })
+			message.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(message, value);
+		push.enabled = false;
+		push.enabled = true;
+		Assert.InRange((int)AndroidJavaObject.staticCalls.Last().Value[3], 55, 60);
 	}
 
 	// rules ---------------------------------------------------------------
