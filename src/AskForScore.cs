@@ -63,8 +63,7 @@ public class AskForScore : MonoBehaviour
 
 		Debug.Log(Time.realtimeSinceStartup + ": ------------- ShowScoreInvitation -- Asking for GameInfo" );
 		IEnumerator GamInfo = this.GetGameInfo();
-		StartCoroutine(GamInfo);
-		yield return GamInfo;
+		yield return StartCoroutine(GamInfo);
 
 		Debug.Log(Time.realtimeSinceStartup + ": ------------- ShowScoreInvitation -- Obtained GameInfo = " + this.GameDescription );
 
