@@ -137,15 +137,14 @@ public class ObtainTime : MonoBehaviour {
 		Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram,
 		                           ProtocolType.Udp);
 
-		socket.Connect(remoteEndPoint);
-		
-		//Stops code hang if NTP is blocked
-		socket.ReceiveTimeout = 3000; 
-		
-		socket.Send(ntpData);
-
 		try
 		{
+			socket.Connect(remoteEndPoint);
+
+			//Stops code hang if NTP is blocked
+			socket.ReceiveTimeout = 3000; 
+
+			socket.Send(ntpData);
 			socket.Receive(ntpData);
 		}
 		catch(System.Net.Sockets.SocketException)

@@ -16,6 +16,7 @@ public class PushNotify : MonoBehaviour
 		AndroidJavaObject javaAndroidPlugin = new AndroidJavaObject("com.zeljkosassets.notifications.Notifier");
 
 		javaAndroidPlugin.CallStatic("sendNotification", message.GetScrollingText(), message.GetTitle(), message.GetMessage(voc), (int)message.timeSpan.TotalSeconds);
+		javaAndroidPlugin.Dispose();
 
  
     }

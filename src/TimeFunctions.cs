@@ -46,15 +46,14 @@ public static class TimeFunctions
       //NTP uses UDP
 
       var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-      socket.Connect(ipEndPoint);
-
-      //Stops code hang if NTP is blocked
-      socket.ReceiveTimeout = 3000;
-
-      socket.Send(ntpData);
-
       try
       {
+          socket.Connect(ipEndPoint);
+
+          //Stops code hang if NTP is blocked
+          socket.ReceiveTimeout = 3000;
+
+          socket.Send(ntpData);
           socket.Receive(ntpData);
       }
       catch (SocketException e)

@@ -137,6 +137,10 @@ public class VkSocial : MonoBehaviour
     yield return request;
 
     Dictionary<string, object> postResult = Json.Deserialize(request.text) as Dictionary<string, object>;
+    if (postResult == null)
+    {
+      yield break;
+    }
     
     var postRequest = ApiAddress + "photos.saveWallPhoto?server="
                       + postResult["server"]

@@ -1,9 +1,10 @@
 // Stand-in for UnityEngine.AndroidJavaObject (no Android runtime here); each static call is recorded and logged.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		public static readonly List<KeyValuePair<string, object[]>> staticCalls = new List<KeyValuePair<string, object[]>>();
 		private readonly string className;
@@ -15,5 +16,7 @@ namespace UnityEngine
 			staticCalls.Add(new KeyValuePair<string, object[]>(className + "." + methodName, args));
 			Debug.Log("Android call " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
 		}
+
+		public void Dispose() { }
 	}
 }

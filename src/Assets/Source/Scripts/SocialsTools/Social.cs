@@ -96,6 +96,7 @@ namespace Assets.Source.Scripts.SocialsTools {
 
       MessageEditor.OnPostBtnClick = () =>
       {
+        ButtonPushTime = Time.realtimeSinceStartup;
         SoomlaSocial.instance.PostToWall(text, () =>
         {
           if (OnPostSuccess != null)
@@ -128,6 +129,7 @@ namespace Assets.Source.Scripts.SocialsTools {
 
       MessageEditor.OnPostBtnClick = () =>
       {
+        ButtonPushTime = Time.realtimeSinceStartup;
         FBSocial.instance.postOnWall(link, pictureLink, name, caption, description, redirectUri, () =>
         {
           if (OnPostSucces != null)
@@ -174,6 +176,7 @@ namespace Assets.Source.Scripts.SocialsTools {
 
       MessageEditor.OnPostBtnClick = () =>
       {
+        ButtonPushTime = Time.realtimeSinceStartup;
         VkSocial.instance.postOnWall(text, image, () =>
         {
           if (OnPostSuccess != null)
@@ -366,8 +369,8 @@ namespace Assets.Source.Scripts.SocialsTools {
     {
       return new DateTime(
         dateTime.Year, dateTime.Month, dateTime.Day,
-        dateTime.Hour + HoursShift, dateTime.Minute, dateTime.Second,
-        0, dateTime.Kind);
+        0, dateTime.Minute, dateTime.Second,
+        0, dateTime.Kind).AddHours(dateTime.Hour + HoursShift);
     }
 
 
