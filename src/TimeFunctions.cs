@@ -46,15 +46,14 @@ public static class TimeFunctions
       //NTP uses UDP
 
       var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-      socket.Connect(ipEndPoint);
-
-      //Stops code hang if NTP is blocked
-      socket.ReceiveTimeout = 3000;
-
-      socket.Send(ntpData);
-
       try
       {
+          socket.Connect(ipEndPoint);
+
+          //Stops code hang if NTP is blocked
+          socket.ReceiveTimeout = 3000;
+
+          socket.Send(ntpData);
           socket.Receive(ntpData);
       }
       catch (SocketException e)
@@ -88,7 +87,7 @@ public static class TimeFunctions
       var Rtn = networkDateTime.ToString("G", DateTimeFormatInfo.InvariantInfo);
 
       DateTime parsedDateTime;
-      if (!DateTime.TryParse(Rtn, out parsedDateTime))
+      if (!DateTime.TryParse(Rtn, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out parsedDateTime))
           Rtn = "_WRONG";
 
       return Rtn;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using com.playGenesis.VkUnityPlugin;
 using UnityEngine;
 using UnityEngine.UI;
@@ -94,10 +95,15 @@ public class SocialTests : TestBase
 		Assert.Equal(AppState.screenShot.EncodeToPNG(), photo.data);
 		Assert.Equal("My base", vk.posts[1].message);
 		Assert.Equal(photo.id.ToString(), vk.posts[1].attachments);
+		// a VK dialog closed unposted leaves no post behind for the next one
+		Program.Press("ScreenshotVK");
+		Program.Press("Cancel");
 		Program.Press("ScreenshotFB");
 		Assert.Equal("Post to Facebook", GameObject.Find("Title").GetComponent<Text>().text);
 		Program.Press("Post");
 		Assert.Contains("&description=My+base&", Application.openedUrls.Last());
+		EngineHost.Step(60);
+		Assert.Equal(2, vk.posts.Count);
 	}
 
 	[Fact]
@@ -178,6 +184,17 @@ public class SocialTests : TestBase
 		DateTime due = DateTime.Now.AddSeconds(seconds + 30);
 		Assert.Equal(DayOfWeek.Friday, due.DayOfWeek);
 		Assert.InRange(due.TimeOfDay, TimeSpan.Zero, TimeSpan.FromMinutes(1));
+
+		// set for a minute from now and enabled again: due in a minute, not a week later
+		EngineHost.LoadScene(0);
+		PushNotify push = UnityEngine.Object.FindObjectOfType<PushNotify>();
+		object message = typeof(PushNotify).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(push);
+		DateTime at = DateTime.Now.AddMinutes(1);
+		foreach (var (field, value) in new (string, object)[] { ("_dayOfWeek", at.DayOfWeek), ("_hours", at.Hour), ("_minutes", at.Minute), ("_seconds", at.Second) })
+			message.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(message, value);
+		push.enabled = false;
+		push.enabled = true;
+		Assert.InRange((int)AndroidJavaObject.staticCalls.Last().Value[3], 55, 60);
 	}
 
 	// rules ---------------------------------------------------------------
@@ -212,18 +229,38 @@ public class SocialTests : TestBase
 		Assert.Equal(1, AppState.nAwards);
 		Assert.False(AppState.bNanoWait);
 		Assert.All(icons, icon => Assert.True(icon.activeSelf));
+
+		// a device with day-first dates reads the invariant stamps alike: 23 hours on, the same day's count goes on
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+		try
+		{
+			DateTime stamp = new DateTime(2025, 1, 13, 12, 0, 0);
+			AppState.TimeStamp = stamp.ToString("G", DateTimeFormatInfo.InvariantInfo);
+			AppState.LastNano = stamp.AddHours(-23).ToString("G", DateTimeFormatInfo.InvariantInfo);
+			Program.Press("Facebook");
+			Program.Press("Post");
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(2, AppState.nAwards);
 	}
 
 	[Fact]
-	public void NetTimeIsWrongWithoutAnAnswerAndTheSharePanelThenPromisesNoReward()
+	public void NetTimeIsWrongWithoutAnAnswerAndTheSharePanelAsksAgainUntilItAnswers()
 	{
-		TimeFunctions.NtpPort = SilentPort();
+		int port = SilentPort();
+		TimeFunctions.NtpPort = port;
 		Assert.Equal("_WRONG", TimeFunctions.NetTime);
 		StartQuietGame();
-		Defeat();
-		Assert.Equal("Share your result with your friends!", GameObject.Find("Description").GetComponent<Text>().text);
-		Assert.Null(AppState.TimeStamp);
-		Assert.False(AppState.bShowNano);
+		// the base falls: the first read gets no answer, a read 0.3 s later does
+		AppState.NumOfDefeats = 1;
+		Base.instance.health = 0;
+		EngineHost.Step();
+		using (new NtpServer(port))
+			Assert.True(EngineHost.RunUntil(() => GameObject.Find("SocialMenu") != null, 300));
+		Assert.Equal("Share your result and get 1 nanometal!", GameObject.Find("Description").GetComponent<Text>().text);
+		Assert.True(DateTime.UtcNow - DateTime.Parse(AppState.TimeStamp, DateTimeFormatInfo.InvariantInfo) < TimeSpan.FromMinutes(1));
+		Assert.True(AppState.bShowNano);
 	}
 
 	[Fact]

@@ -96,6 +96,7 @@ namespace Assets.Source.Scripts.SocialsTools {
 
       MessageEditor.OnPostBtnClick = () =>
       {
+        ButtonPushTime = Time.realtimeSinceStartup;
         SoomlaSocial.instance.PostToWall(text, () =>
         {
           if (OnPostSuccess != null)
@@ -128,6 +129,7 @@ namespace Assets.Source.Scripts.SocialsTools {
 
       MessageEditor.OnPostBtnClick = () =>
       {
+        ButtonPushTime = Time.realtimeSinceStartup;
         FBSocial.instance.postOnWall(link, pictureLink, name, caption, description, redirectUri, () =>
         {
           if (OnPostSucces != null)
@@ -174,6 +176,7 @@ namespace Assets.Source.Scripts.SocialsTools {
 
       MessageEditor.OnPostBtnClick = () =>
       {
+        ButtonPushTime = Time.realtimeSinceStartup;
         VkSocial.instance.postOnWall(text, image, () =>
         {
           if (OnPostSuccess != null)
@@ -366,8 +369,8 @@ namespace Assets.Source.Scripts.SocialsTools {
     {
       return new DateTime(
         dateTime.Year, dateTime.Month, dateTime.Day,
-        dateTime.Hour + HoursShift, dateTime.Minute, dateTime.Second,
-        0, dateTime.Kind);
+        0, dateTime.Minute, dateTime.Second,
+        0, dateTime.Kind).AddHours(dateTime.Hour + HoursShift);
     }
 
 
@@ -452,7 +455,7 @@ namespace Assets.Source.Scripts.SocialsTools {
       DateTime LastTime = DateTime.Now;
 
 
-      var t = DateTime.TryParse(TimeString, out CurrentTime);
+      var t = DateTime.TryParse(TimeString, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out CurrentTime);
 
       if (!t)
       {
@@ -462,7 +465,7 @@ namespace Assets.Source.Scripts.SocialsTools {
       }
 
       //------------ check if a day has passed and if so sets time value for a new day -----
-      DateTime.TryParse(AppState.LastNano, out LastTime);
+      DateTime.TryParse(AppState.LastNano, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out LastTime);
       var dif = CurrentTime.Subtract(LastTime);
       timeInterval = dif.TotalHours;
 
