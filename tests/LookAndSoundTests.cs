@@ -251,6 +251,9 @@ public class LookAndSoundTests : TestBase, IDisposable
 		GameObject mover = new GameObject("Mover"), turner = new GameObject("Turner"), grower = new GameObject("Grower");
 		GameObject fader = Faded("Fader"), shade = Faded("Shade", fader), gone = Faded("Gone"), lost = Faded("Lost");
 		GameObject bouncer = new GameObject("Bouncer"), gazer = new GameObject("Gazer"), swinger = new GameObject("Swinger");
+		GameObject tall = new GameObject("Tall"), hopper = new GameObject("Hopper");
+		tall.transform.localScale = new Vector3(1f, 2f, 2f);
+		hopper.transform.position = new Vector3(10f, 5f, 0f);
 		var target = new GameObject("Target");
 		target.transform.position = new Vector3(5f, 0f, 0f);
 		MovingObj.CreateMovingObject(mover, new Vector3(3f, 0f, 4f), false, false, 0.5f);
@@ -260,13 +263,19 @@ public class LookAndSoundTests : TestBase, IDisposable
 		AlphaObj.CreateAlphaObj(gone, 0f, true, 0.5f);
 		AlphaObj.CreateAlphaObj(lost, 0f, false, 0.5f);
 		BouncingObj.CreateStandardBounceObj(bouncer);
-		GazingObj.CreateGazingObject(gazer, target, 3f);
+		BouncingObj.CreateStandardBounceObj(tall);
+		BouncingObj.CreateStandardBounceObj(hopper, BouncingObj.BounceParam.Position);
+		GazingObj gaze = GazingObj.CreateGazingObject(gazer, target, 3f);
 		PingPongObject.CreatePingPongObject(swinger, new Vector3(0f, 0f, 20f), new Vector3(0f, 0f, 340f), 2, 1f);
 
 		// an object destroyed under its effect leaves the list, and the others go on
 		EngineHost.Step(10);
 		UnityEngine.Object.Destroy(lost);
 		Assert.NotEqual(Vector3.one, bouncer.transform.localScale);
+		Vector3 s = tall.transform.localScale;
+		Assert.Equal(2f * s.x, s.y, 3);
+		Assert.Equal(2f, s.z);
+		Assert.InRange(Vector3.Distance(hopper.transform.position, new Vector3(10f, 5f, 0f)), 0.001f, 0.2f);
 		Assert.NotEqual(Quaternion.identity, swinger.transform.rotation);
 		EngineHost.Step(25);
 		Assert.Equal(new Vector3(3f, 0f, 4f), mover.transform.position);
@@ -280,13 +289,21 @@ public class LookAndSoundTests : TestBase, IDisposable
 		Assert.Empty(ScalingObj.ScalingObjects);
 		Assert.Empty(AlphaObj.AlphaObjects);
 
+		// finished with no delete asked, a turn and a scale leave their lists too, and stopping one then is harmless
+		RotatingObj turn = RotatingObj.CreateRotatingObject(turner, new Vector3(0f, 180f, 0f), false, 0.5f);
+		ScalingObj.CreateScalingObj(grower, Vector3.one, false, 0.5f);
 		EngineHost.Step(60);
+		Assert.Empty(RotatingObj.RotatingObjects);
+		Assert.Empty(ScalingObj.ScalingObjects);
+		turn.Stop();
 		Assert.Equal(Vector3.one, bouncer.transform.localScale);
+		Assert.Equal(new Vector3(10f, 5f, 0f), hopper.transform.position);
 		Assert.Equal(1f, Vector3.Dot(Vector3.right, gazer.transform.forward), 3);
 		Assert.Equal(Quaternion.identity, swinger.transform.rotation);
 		Assert.DoesNotContain(PingPongObject.CyclingObjects, p => p.ppObj.gObj == swinger);
 		UnityEngine.Object.Destroy(target);
 		EngineHost.Step(2);
 		Assert.Empty(GazingObj.GazingObjects);
+		gaze.Stop();
 	}
 }

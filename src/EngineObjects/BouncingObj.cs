@@ -113,8 +113,8 @@ public class BouncingObj
 
             switch (Obj.BncParam)
             {
-            case BounceParam.Scale: Obj.gObj.transform.localScale = new Vector3(Obj.CurrentParamValue.x, Obj.CurrentParamValue.y, 1); break;
-            case BounceParam.Position: Obj.gObj.transform.position += new Vector3(Obj.CurrentParamValue.x, Obj.CurrentParamValue.y, 0); break;
+            case BounceParam.Scale: Obj.gObj.transform.localScale = new Vector3(Obj.CurrentParamValue.x, Obj.CurrentParamValue.y, Obj.gObj.transform.localScale.z); break;
+            case BounceParam.Position: Obj.gObj.transform.position = new Vector3(Obj.CurrentParamValue.x, Obj.ParamDimension > 1 ? Obj.CurrentParamValue.y : Obj.gObj.transform.position.y, Obj.gObj.transform.position.z); break;
             case BounceParam.Rotation: Obj.gObj.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, Obj.CurrentParamValue.x)); break;
             }
 
@@ -127,7 +127,7 @@ public class BouncingObj
 
                switch (Obj.BncParam)
                {
-               case BounceParam.Scale: Obj.gObj.transform.localScale = new Vector3(Obj.CurrentParamValue.x, Obj.CurrentParamValue.y, 1); break;
+               case BounceParam.Scale: Obj.gObj.transform.localScale = new Vector3(Obj.CurrentParamValue.x, Obj.CurrentParamValue.y, Obj.gObj.transform.localScale.z); break;
                case BounceParam.Position: 
                   Vector3 newPos = Vector3.zero;
                   newPos.x = Obj.InitialParamValue.x;
@@ -164,7 +164,7 @@ public class BouncingObj
                {
                case BounceParam.Scale:  
                   (Obj.CurrentParamValue.x) = Obj.InitialParamValue.x*(1 + xVal); 
-                  (Obj.CurrentParamValue.y) = Obj.InitialParamValue.x*(1 + yVal); 
+                  (Obj.CurrentParamValue.y) = Obj.InitialParamValue.y*(1 + yVal); 
                   break;
                
                case BounceParam.Position: 
@@ -195,6 +195,7 @@ public class BouncingObj
 	public static void CreateStandardBounceObj(GameObject gObj, BounceParam BounceType = BounceParam.Scale)
 	{
 		Vector3 param = gObj.transform.localScale;
+		if (BounceType == BounceParam.Position) param = gObj.transform.position;
 
 		float BounceAmplitude = 0.1f;
 		if (BounceType == BounceParam.Rotation) 

@@ -80,7 +80,7 @@ public class GazingObj
 
 		int ival = GazingObjects.IndexOf(Obj);
 		
-		GazingObjects.RemoveAt(ival);
+		if (ival >= 0) GazingObjects.RemoveAt(ival);
 
 		Obj = null;
 	}

@@ -67,7 +67,7 @@ public class RotatingObj
 		RotatingObj rObj = this; 
 		GameObject gObj = this.gObj;
 		int idx = RotatingObjects.IndexOf( rObj ); 
-		RotatingObjects.RemoveAt( idx );
+		if( idx >= 0 ) RotatingObjects.RemoveAt( idx );
 		rObj = null;
 	}
 
@@ -102,6 +102,7 @@ public class RotatingObj
 					RotatingObjects.RemoveAt( idx );				
 					rObj = null;
 				}
+				if( rObj != null ) rObj.Stop();
 			}
 		}
 	}

@@ -110,6 +110,7 @@ public class ScalingObj
 					GameObject gObj = mObj.gObj;					
 					mObj = null;
 				}
+				Stop( mObj );
 			}
 		}
 	}
