@@ -71,6 +71,7 @@ public class FXController : MonoBehaviour
 			playing.fx.gameObject.transform.position = pos;
 			if ( useSetActive ) playing.fx.gameObject.SetActive( true );
 			else playing.fx.Play( playChildren );
+			_nextFXTime = Time.time + playing.waitSec;
 		}
 	}
 

@@ -225,6 +225,13 @@ public class LookAndSoundTests : TestBase, IDisposable
 		Assert.Equal(2, fx.GetPlayedCount(FXEvents.OnPlace));
 		Assert.Equal(1, fx.GetPlayedCount(FXEvents.OnDestroy));
 
+		// played at a place after the queue ran out, an effect still lasts its time
+		fx.PlayEventAtPosition(FXEvents.OnDestroy, new Vector3(1f, 2f, 3f));
+		EngineHost.Step(14);
+		Assert.True(death.activeSelf);
+		EngineHost.Step(3);
+		Assert.False(death.activeSelf);
+
 		// a unit put back in its pool starts its counts anew
 		unit.SetActive(false);
 		Assert.False(fx.GetEverPlayed(FXEvents.OnPlace));
