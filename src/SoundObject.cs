@@ -112,13 +112,13 @@ void Update ()
 		float TimeScaled = Time.deltaTime / sndObj.TimeScale;
 		sndObj.timer += TimeScaled;
 			sndObj.CurrentVol = sndObj.StartVol + sndObj.timer * sndObj.SoundDelta;
-		if (sndObj.CurrentVol >= 0.0f && sndObj.CurrentVol <= 1.0f) {
+		if (sndObj.timer < 1.0f) {
 			sndObj.source.volume = sndObj.CurrentVol;
 		} else {				
 			sndObj.source.volume = sndObj.FinalVol;
 			sndObj.bActive = false;
+			SoundFaders.RemoveAt( i );
 			if (sndObj.bDestroyWhenFinish) {
-				SoundFaders.RemoveAt( i );
 				Destroy(sndObj.SndInfo.gObj);
 			}
 		}
@@ -138,12 +138,12 @@ public static void AbortSound( SoundInfo SndInfo ) {
 public static void StopSound( SoundInfo SndInfo ) {
 	for( int i = SoundFaders.Count-1; i >= 0; i-- ) {
 		SoundObj sndObj = SoundFaders[ i ];
-		if( sndObj.SndInfo.gObj.name == SndInfo.gObj.name ) {			
+		if( sndObj.SndInfo.gObj == SndInfo.gObj ) {			
 			SoundFaders.RemoveAt( i );
-			Destroy ( SndInfo.gObj );
 			break; 
 		}
 	}
+	Destroy ( SndInfo.gObj );
 }
 
 public static bool bSoundExists( string audio_path ) {

@@ -90,11 +90,20 @@ public class LookAndSoundTests : TestBase, IDisposable
 		Assert.True(SoundObject.bSoundExists("Click"));
 		Assert.False(SoundObject.bSoundExists("Hit"));
 		SoundObject.SoundInfo hit = SoundObject.PlaySound_ReturnInfo("Click", 0.8f, 1, false, true);
+		SoundObject.SoundInfo twin = SoundObject.PlaySound_ReturnInfo("Click", 0.5f, 1, false, true);
 		Assert.Same(Camera.main.transform, hit.gObj.transform.parent);
 		Assert.True(hit.source.isPlaying);
 		SoundObject.FadeSound(hit, 0.2f, 0.5f);
-		EngineHost.Step(60);
+		EngineHost.Step(33);
 		Assert.Equal(0.2f, hit.source.volume, 3);
+		EngineHost.Step(27);
+		Assert.Equal(0.2f, hit.source.volume, 3);
+		// a later fade holds; stopping the unfaded twin of its clip stops that one alone
+		SoundObject.FadeSound(hit, 0.6f, 0.5f);
+		SoundObject.StopSound(twin);
+		EngineHost.Step(40);
+		Assert.True(twin.gObj == null);
+		Assert.Equal(0.6f, hit.source.volume, 3);
 		SoundObject.StopSound(hit);
 		EngineHost.Step();
 		Assert.True(hit.gObj == null);
