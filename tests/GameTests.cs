@@ -53,6 +53,12 @@ public class GameTests : TestBase
 
 		Vector3 start = hunger.transform.position;
 		Assert.True(EngineHost.RunUntil(() => !hunger.activeSelf || Vector3.Distance(hunger.transform.position, start) > 1f, 2000));
+
+		// set for more body stages (the script's own 5) than it has, a creep shows none it lacks, nor its death effect
+		foreach (Transform fat in GameObject.Find("FatmanPool").transform) fat.GetComponent<BaseMonster>().TotalNumOfChanges = 5;
+		GameObject fatman = null;
+		Assert.True(EngineHost.RunUntil(() => (fatman = GameObject.Find("Fatman(Clone)")) != null, 6000));
+		Assert.False(fatman.transform.Find("DeathFX").gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -51,11 +51,13 @@ namespace Utils.Misc
 
             if (child.name != ChildName)
             {
+                child = null;
+
                 foreach (Transform t in Parent)
                 {
                     child = GetChild(t, ChildName);
 
-                    if (child.name == ChildName) { break; }
+                    if (child != null) { break; }
                 }
             }
 
