@@ -56,7 +56,7 @@ public class PingPongObj
 			OrigState = gObj.transform.position;
 			break;
 		case ParamSelector.Rotation:
-			OrigState = gObj.transform.localRotation.eulerAngles;
+			OrigState = gObj.transform.eulerAngles;
 			break;
 		case ParamSelector.Scale:
 			OrigState = gObj.transform.localScale;
@@ -67,6 +67,7 @@ public class PingPongObj
 
 	public void ChangeState( ) 
 	{
+		if( gObj == null ) return;
 		PingPongObject.TimeDelta = Time.deltaTime;
 		float TimeScaled = PingPongObject.TimeDelta / TimeScale;
 		timer += TimeScaled;
@@ -122,6 +123,7 @@ public class PingPongObj
 
 	public void SetState(Vector3 state)
 	{
+		if( gObj == null ) return;
 		switch( ParameterToChange ) {
 		case ParamSelector.Position:
 			 gObj.transform.position = state;
