@@ -197,9 +197,9 @@ public class AlphaObj
 
 				
 				Color c = Obj.gObj.renderer.sharedMaterial.color;
-				float a =  c.a;
+				float a =  Obj.OrigAlpha;
 				
-				a += DeltaTime * Obj.shift; 
+				a += Obj.timer * Obj.shift; 
 
 				c.a = a;
 				Obj.gObj.renderer.sharedMaterial.color = c;

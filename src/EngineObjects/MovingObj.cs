@@ -182,6 +182,7 @@ public class MovingObj
 	}
 
 	public static void StopAll() {
+		if( MovObjects == null ) return;
 		for( int i = MovObjects.Count - 1; i >= 0; i-- ) {
 			MovingObj mObj = MovObjects[ i ];
 			Stop( mObj );
