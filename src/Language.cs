@@ -1,7 +1,7 @@
 /*
  * A language asset holding XML text files that are looked up by asset name. GetText finds the file
  * for a location, then the root's child named owner, then that node's child named key, and returns
- * its text. On any miss it asks the default language, and it returns null if it is the default.
+ * its text. On any miss it asks the default language, and it returns output if it is the default.
  * The set, delete and resource methods do nothing here.
  */
 using UnityEngine;
@@ -37,12 +37,11 @@ public class Language : ScriptableObject
         }
       }
     }
-    // Falls back to the default language. The output argument is passed along but never returned,
-    // so a miss everywhere yields null.
+    // Falls back to the default language; a miss everywhere yields the output argument.
     if (this != LanguageManager.defaultLang) {
       return LanguageManager.defaultLang.GetText (owner, key, output, location);
     }
-    return null;
+    return output;
   }
 
   public void DelText (string owner, string location = _defaultLocation, string key = null)

@@ -55,8 +55,8 @@ public class Vocabulary : MonoBehaviour
   public void GetVocabulary (Language lang)
   {
     for (int i = 0; i < text.Length; i++) {
-      // The current entry is passed as output, but GetText returns null on a full miss, so an
-      // unmatched key sets the entry to null.
+      // The current entry is passed as output, which GetText returns on a full miss, so an
+      // unmatched key keeps the entry.
       text [i] = lang.GetText (nodeName, "Voc_" + i, text [i], location);
     }
 

@@ -178,7 +178,7 @@ public class LookAndSoundTests : TestBase, IDisposable
 		LanguageManager.GetInstance().ChoseLang("Russian");
 		GameObject.Find("UI").transform.Find("FinishGame").gameObject.SetActive(true);
 		Assert.Equal("The base has fallen", UiText("FinishText"));
-		Assert.Null(LanguageManager.currentLang.GetText("FinishText", "Voc_9"));
+		Assert.Equal("", LanguageManager.currentLang.GetText("FinishText", "Voc_9"));
 
 		// a switched object with no child for the language shows the English one
 		var flags = new GameObject("Flags");
