@@ -372,12 +372,13 @@ public class ControlsTests : TestBase
 		Assert.Equal(4, a.log.Count);
 
 		// squares of 2 from a corner at x -4: the far gun stands in square 5, its field of radius 2 is squares 4..6 (x 4..10)
-		GameObject.Find("WideLattice").GetComponent<LatticeManager>().AddTower(far, 2f);
+		LatticeManager wide = GameObject.Find("WideLattice").GetComponent<LatticeManager>();
+		wide.AddTower(far, 2f);
 		b.log.Clear();
 		foreach (float x in new[] { 3.5f, 4.5f, 10.5f })
 		{
 			creep.transform.position = new Vector3(x, 0f, 1.5f);
-			GameObject.Find("WideLattice").GetComponent<LatticeManager>().CheckMonster(creep);
+			wide.CheckMonster(creep);
 		}
 		Assert.Equal(new[] { "+" + id, "-" + id }, b.log);
 	}
