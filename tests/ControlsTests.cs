@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs J7 (tutorial), J8 (menus, back key, pause) and J22 (field input and HUD), and the rules they rest on.
+// The tutorial, the menus, back key and pause, and field input and the HUD, and the rules they rest on.
 public class ControlsTests : TestBase
 {
 	static bool Shown(string name) { return GameObject.Find(name) != null; }

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J19 bestiary pages, J20 analytics hits, J21 debug log capture.
+// Bestiary pages, analytics hits and debug log capture.
 public class ExtrasTests : TestBase
 {
 	// The start menu's Bestiary button, then the bestiary scene's first frames.

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J9 languages, J10 music and sounds, J11 visual effects; then the rules they rest on.
+// Languages, music and sounds, visual effects; then the rules they rest on.
 public class LookAndSoundTests : TestBase, IDisposable
 {
 	// LanguageManager keeps its current language across tests: each test leaves English behind

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J3 (buy and place a tower), J4 (boosts and skills) and the shop's rules, in the game scene the start builds.
+// Buying and placing a tower, boosts and skills, and the shop's rules, in the game scene the start builds.
 // Shop's purchase totals are static and live across tests, so they are compared before and after.
 public class ShopTests : TestBase
 {

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Sharing (J15), the rate invitation (J16), the daily entry banner (J17) and the push reminder (J18).
+// Sharing, the rate invitation, the daily entry banner and the push reminder.
 public class SocialTests : TestBase
 {
 	// receives what ObtainTime sends to its own object, in every start menu opened after SpyOnBanner

@@ -7,7 +7,7 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-// The nanometal store (J12) and the rewarded video (J13), as the start builds them.
+// The nanometal store and the rewarded video, as the start builds them.
 public class StoreTests : TestBase
 {
 	public StoreTests()
