@@ -30,12 +30,9 @@ public class ButtonsReactions_GI : MonoBehaviour {
 
 	public void RemindLaterBtn()
 	{
-		DateTime Now = DateTime.Now;
-		DateTime ReminderDate = Now.AddDays(this.DaysBetweenReminders);
+		DateTime ReminderDate = DateTime.Now.AddDays(this.DaysBetweenReminders);
 
-		string CutLocale = ReminderDate.ToString("G", DateTimeFormatInfo.InvariantInfo);
-		
-		PlayerPrefs.SetString("NextReminderDate", CutLocale);
+		PlayerPrefs.SetString("NextReminderDate", ReminderDate.ToString("G", DateTimeFormatInfo.InvariantInfo));
 		PlayerPrefs.Save();
 		this.CloseDialog();
 	}

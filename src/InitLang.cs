@@ -19,8 +19,7 @@ public class InitLang : MonoBehaviour
 		if ( string.IsNullOrEmpty ( ForceLanguage ) )
 		{
 			// get system language
-			string lang = Application.systemLanguage.ToString();
-			targetLang = lm.GetLangByName( lang );
+			targetLang = lm.GetLangByName( Application.systemLanguage.ToString() );
 			if ( targetLang == null ) 
 				targetLang = lm.GetLangByName( "English" );
 		}

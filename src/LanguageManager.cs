@@ -57,8 +57,7 @@ public class LanguageManager
 
   public Language GetLangByName (string name)
   {
-    Language[] langs = GetLangList ();
-    foreach (Language lang in langs) {
+    foreach (Language lang in GetLangList ()) {
       if (lang.name == name)
         return lang;
     }
@@ -68,8 +67,7 @@ public class LanguageManager
   public void ChoseLang (string name)
   {
     // A name matching no asset gives null, and SwitchLangTo is still called with it.
-    Language newLang = GetLangByName (name);
-    SwitchLangTo (newLang);
+    SwitchLangTo (GetLangByName (name));
   }
 
   public void ChoseLang (Language lang)

@@ -61,8 +61,7 @@ public class MenuControl : MonoBehaviour
         // The exit dialog is found by tag once and cached in AppState for later scenes.
         if (AppState.returnDialogShow == null)
         {
-            GameObject rdg = GameObject.FindGameObjectWithTag("DialogExit");
-            AppState.returnDialogShow = rdg.GetComponent<ShowHideOne>();
+            AppState.returnDialogShow = GameObject.FindGameObjectWithTag("DialogExit").GetComponent<ShowHideOne>();
         }
 
         if (tutorial == null)

@@ -125,13 +125,11 @@ public class ObtainTime : MonoBehaviour {
 		}
 		catch(System.Net.Sockets.SocketException)
 		{
-			string FailResult = System.DateTime.Now.DayOfYear + "_LOCAL";
-			return FailResult;
+			return System.DateTime.Now.DayOfYear + "_LOCAL";
 		}
 		
 		//The UDP port number assigned to NTP is 123
-		int portNumber = TimeFunctions.NtpPort;
-		IPEndPoint remoteEndPoint = new IPEndPoint(Addresses[0], portNumber); //NTP specific
+		IPEndPoint remoteEndPoint = new IPEndPoint(Addresses[0], TimeFunctions.NtpPort); //NTP specific
 		
 		//NTP uses UDP
 		Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram,
@@ -176,8 +174,7 @@ public class ObtainTime : MonoBehaviour {
 		//**UTC** time
 		var networkDateTime = (new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds);
 
-		string result = networkDateTime.ToString("d");
-		return result;
+		return networkDateTime.ToString("d");
 	}
 	
 	private uint SwapEndianness(ulong x)

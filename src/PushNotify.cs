@@ -76,7 +76,7 @@ public class PushNotify : MonoBehaviour
             {
                 var targetTime = new TimeSpan(_hours, _minutes, _seconds);
                 DateTime today = DateTime.Now;
-                DateTime date = DateTime.Today.AddDays((double)(_dayOfWeek - DateTime.Now.DayOfWeek)).AddHours(_hours).AddMinutes(_minutes).AddSeconds(_seconds);
+                DateTime date = DateTime.Today.AddDays(_dayOfWeek - DateTime.Now.DayOfWeek).AddHours(_hours).AddMinutes(_minutes).AddSeconds(_seconds);
                 if (date <= today)
                     date = date.AddDays(7);
                 return date - today;

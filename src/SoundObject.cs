@@ -128,8 +128,7 @@ void Update ()
 
 public static void AbortSound( SoundInfo SndInfo ) {
 	foreach( Transform tr in Camera.main.transform ) {
-		string name = tr.name;
-		if( name == "Audio:" + SndInfo.clip.name ) {
+		if( tr.name == "Audio:" + SndInfo.clip.name ) {
 			GameObject.Destroy( tr.gameObject );
 		}
 	}
@@ -147,8 +146,7 @@ public static void StopSound( SoundInfo SndInfo ) {
 }
 
 public static bool bSoundExists( string audio_path ) {
-	AudioClip AudioTrack = Resources.Load("Sounds/" + audio_path) as AudioClip;
-	return ( AudioTrack != null );
+	return ( Resources.Load("Sounds/" + audio_path) as AudioClip != null );
 }
 
 public static AudioClip PlaySound( string audio_path, 

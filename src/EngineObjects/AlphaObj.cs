@@ -192,8 +192,7 @@ public class AlphaObj
 
          if (!Obj.bBadObject)
          {
-				float DeltaTime = Time.deltaTime/Obj.TimeScale;
-				Obj.timer += DeltaTime;
+				Obj.timer += Time.deltaTime/Obj.TimeScale;
 
 				
 				Color c = Obj.gObj.renderer.sharedMaterial.color;

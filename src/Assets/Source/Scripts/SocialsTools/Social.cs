@@ -455,9 +455,7 @@ namespace Assets.Source.Scripts.SocialsTools {
       DateTime LastTime = DateTime.Now;
 
 
-      var t = DateTime.TryParse(TimeString, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out CurrentTime);
-
-      if (!t)
+      if (!DateTime.TryParse(TimeString, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out CurrentTime))
       {
         CurrentTime = DateTime.Now;
         TimeString = CurrentTime.ToString("G", DateTimeFormatInfo.InvariantInfo);
