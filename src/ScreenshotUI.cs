@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using System.Collections.Generic;
 
 
 public class ScreenshotUI : MonoBehaviour
@@ -25,7 +24,6 @@ public class ScreenshotUI : MonoBehaviour
     private Texture2D screenshot;
 
     private Vocabulary thisVoc;
-    private static Dictionary<string, int> jd = null;
 
     void Start()
     {
