@@ -19,8 +19,8 @@ public class AskForScore : MonoBehaviour
 		string NextReminderDate = PlayerPrefs.GetString("NextReminderDate");
         int ScoreInvitationPassed = PlayerPrefs.GetInt("ScoreInvitationPassed");
 
-        bool bCheckingRequired = ScoreInvitationPassed > 0;
-		if(bCheckingRequired)
+        bool bInvitationPassed = ScoreInvitationPassed > 0;
+		if(bInvitationPassed)
 		{
 			return;
 		}
@@ -62,8 +62,7 @@ public class AskForScore : MonoBehaviour
 		yield return new WaitForSeconds(3.5f);
 
 		Debug.Log(Time.realtimeSinceStartup + ": ------------- ShowScoreInvitation -- Asking for GameInfo" );
-		IEnumerator GamInfo = this.GetGameInfo();
-		yield return StartCoroutine(GamInfo);
+		yield return StartCoroutine(this.GetGameInfo());
 
 		Debug.Log(Time.realtimeSinceStartup + ": ------------- ShowScoreInvitation -- Obtained GameInfo = " + this.GameDescription );
 

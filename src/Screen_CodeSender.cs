@@ -13,16 +13,16 @@ public class Screen_CodeSender : MonoBehaviour
 		}
 	}
 
-	public void SendScreenCode(string SendScreenCode)
+	public void SendScreenCode(string screenCode)
 	{
-		if(string.IsNullOrEmpty(SendScreenCode))
+		if(string.IsNullOrEmpty(screenCode))
 		{
 			return;
 		}
 
-		if( !string.IsNullOrEmpty(SendScreenCode.Trim(" \t".ToCharArray())) && (ScreensFollower.ScreensFollowerInstance != null) )
+		if( !string.IsNullOrEmpty(screenCode.Trim(" \t".ToCharArray())) && (ScreensFollower.ScreensFollowerInstance != null) )
 		{
-			ScreensFollower.ScreensFollowerInstance.SaveButtonInfo(SendScreenCode);
+			ScreensFollower.ScreensFollowerInstance.SaveButtonInfo(screenCode);
 		}
 	}
 }

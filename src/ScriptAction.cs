@@ -92,9 +92,9 @@ public class ScriptAction : MonoBehaviour
 
 										StartCoroutine(tutorial.Action_6());
 										tutorial.textScore.GetComponent<Vocabulary>().GetVocabulary(LanguageManager.currentLang);
-										var txtArray = tutorial.textScore.GetComponent<Text>().text;
-										if (txtArray.Contains("{0}"))
-										{ text = txtArray; }
+										var scoreText = tutorial.textScore.GetComponent<Text>().text;
+										if (scoreText.Contains("{0}"))
+										{ text = scoreText; }
 										tutorial.textScore.GetComponent<Text>().text = string.Format(text, 10 * PlayerPrefs.GetInt("WaveNumber"));
 
 								}

@@ -166,10 +166,10 @@ public class VkSocial : MonoBehaviour
 
     if (data.ContainsKey("response"))
     {
-      var response1 = data["response"] as List<object>;
-      if (response1 != null)
+      var savedPhotos = data["response"] as List<object>;
+      if (savedPhotos != null)
       {
-        Dictionary<string, object> imageData = response1[0] as Dictionary<string, object>;
+        Dictionary<string, object> imageData = savedPhotos[0] as Dictionary<string, object>;
         Debug.Log("imageData != null: " + !(imageData == null));
         if (imageData != null && imageData.ContainsKey("id") && OnImageReady != null)
         {
