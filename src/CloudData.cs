@@ -21,12 +21,12 @@ public class CloudData{
 
 	public CloudData() {
 		noAds=AppState.noAds;
-		nanometals=(float)new Wallet(0f, Currency.Nanometal).balance;
+		nanometals=new Wallet(0f, Currency.Nanometal).balance;
 		string path = string.Format("{0}/{1}", Application.persistentDataPath, "ImportantDataObf.xml");
 		if (System.IO.File.Exists(path))
 			{ 	
-				WorldStateUnCrack obj = Serializator.DeXmlObf(path);
-				foreach (TowerObf t in obj.shopTowers){
+				WorldStateUnCrack importantData = Serializator.DeXmlObf(path);
+				foreach (TowerObf t in importantData.shopTowers){
 					switch (t.name)
 					{
 					case "SeismicTower":
@@ -292,7 +292,6 @@ public class BoostButtonSavedObf
 		}
 		if (obfVal == null) {
 			return 0f;}
-		float v = BitConverter.ToSingle (Convert.FromBase64String (obfVal), 0) / (Mathf.Pow (rk, 2));
-		return v;
+		return BitConverter.ToSingle (Convert.FromBase64String (obfVal), 0) / (Mathf.Pow (rk, 2));
 	}
 }

@@ -104,7 +104,7 @@ public class SaveLoad : MonoBehaviour
 
     void SaveGameTread()
     {
-        UnCrack.SetInt("MonstersKilled", (int)AppState.killedMonsters);
+        UnCrack.SetInt("MonstersKilled", AppState.killedMonsters);
         UnCrack.SetInt("PlayedTime", (int)(this.playedTime / TimeSpan.TicksPerSecond));
 
         if (File.Exists(ws_PathObf) || File.Exists(iWs_PathObf))
@@ -126,7 +126,7 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = towerGo.GetComponent<BaseTower>();
             ShopItem sitem = towerGo.GetComponent<ShopItem>();
-            ShopItemSaved sitemS = new ShopItemSaved((bool)sitem.locked, sitem.cost);
+            ShopItemSaved sitemS = new ShopItemSaved(sitem.locked, sitem.cost);
             ws.AddTower(new Tower(tower.level, tower.name.Replace("(Clone)", String.Empty), towerGo.transform.position,
                 tower.attackPower, tower.attackInterval, tower.viewRadius, sitemS,
                 tower._powerSupportOn, tower._nanoPowerSupportOn, tower._speedSupportOn,
@@ -140,7 +140,7 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = t.GetComponent<BaseTower>();
             ShopItem sitem = t.GetComponent<ShopItem>();
-            ShopItemSaved sitemS = new ShopItemSaved((bool)sitem.locked, sitem.cost);
+            ShopItemSaved sitemS = new ShopItemSaved(sitem.locked, sitem.cost);
             ws.AddShopTower(new Tower(tower.level, tower.name.Replace("(Clone)", String.Empty), t.transform.position,
                 tower.attackPower, tower.attackInterval, tower.viewRadius, sitemS,
                 tower._powerSupportOn, tower._nanoPowerSupportOn, tower._speedSupportOn,
@@ -157,7 +157,7 @@ public class SaveLoad : MonoBehaviour
             {
                 Boost boost = bgo.GetComponent<Boost>();
                 ShopItem sitem = bgo.GetComponent<ShopItem>();
-                ShopItemSaved sitemS = new ShopItemSaved((bool)sitem.locked, sitem.cost);
+                ShopItemSaved sitemS = new ShopItemSaved(sitem.locked, sitem.cost);
                 BoostSaved bs = new BoostSaved(boost.deathTime - Time.time,
                     boost.name.Replace("(Clone)", String.Empty),
                     boost.transform.position,
@@ -196,7 +196,7 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = t.GetComponent<BaseTower>();
             ShopItem sitem = t.GetComponent<ShopItem>();
-            ShopItemSaved sitemS = new ShopItemSaved((bool)sitem.locked, sitem.cost);
+            ShopItemSaved sitemS = new ShopItemSaved(sitem.locked, sitem.cost);
             fbWs.AddShopTower(new Tower(tower.level,
                 tower.name.Replace("(Clone)", String.Empty),
                 t.transform.position,
@@ -251,11 +251,11 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = t.GetComponent<BaseTower>();
             ShopItem sitem = t.GetComponent<ShopItem>();
-            ShopItemSaved sitemS = new ShopItemSaved((bool)sitem.locked, sitem.cost);
-            Tower gg = new Tower();
-            gg.shopItem = sitemS;
-            gg.name = tower.name;
-            iWs.AddShopTower(gg);
+            ShopItemSaved sitemS = new ShopItemSaved(sitem.locked, sitem.cost);
+            Tower savedTower = new Tower();
+            savedTower.shopItem = sitemS;
+            savedTower.name = tower.name;
+            iWs.AddShopTower(savedTower);
         }
 
         //save boost btns
@@ -281,8 +281,7 @@ public class SaveLoad : MonoBehaviour
 
     public void LoadGame()
     {
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredInt killed = UnCrack.GetInt("MonstersKilled", 0);
-        AppState.killedMonsters = killed;
+        AppState.killedMonsters = UnCrack.GetInt("MonstersKilled", 0);
         if (File.Exists(ws_PathObf) || File.Exists(iWs_PathObf))
         {
             LoadGameObf();
@@ -396,9 +395,9 @@ public class SaveLoad : MonoBehaviour
                 RestoreBoostButton(bbtns, GetBlankByName(shopStore.boostButtons, bbtns.name));
             }
 
-            foreach (Tower boostHardCache in iWs.towers)
+            foreach (Tower tower in iWs.towers)
             {
-                RestoreTower(boostHardCache);
+                RestoreTower(tower);
             }
         }
 
@@ -564,7 +563,7 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = towerGo.GetComponent<BaseTower>();
             ShopItem sitem = towerGo.GetComponent<ShopItem>();
-            ShopItemSavedObf sitemS = new ShopItemSavedObf((bool)sitem.locked, sitem.cost);
+            ShopItemSavedObf sitemS = new ShopItemSavedObf(sitem.locked, sitem.cost);
             wsObf.AddTower(new TowerObf(tower.level, tower.name.Replace("(Clone)", String.Empty), towerGo.transform.position,
                 tower.attackPower, tower.attackInterval, sitemS,
                 tower._powerSupportOn, tower._speedSupportOn,
@@ -577,7 +576,7 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = t.GetComponent<BaseTower>();
             ShopItem sitem = t.GetComponent<ShopItem>();
-            ShopItemSavedObf sitemS = new ShopItemSavedObf((bool)sitem.locked, sitem.cost);
+            ShopItemSavedObf sitemS = new ShopItemSavedObf(sitem.locked, sitem.cost);
             wsObf.AddShopTower(new TowerObf(tower.level, tower.name.Replace("(Clone)", String.Empty), t.transform.position,
                 tower.attackPower, tower.attackInterval, sitemS,
                 tower._powerSupportOn, tower._speedSupportOn,
@@ -613,7 +612,7 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = t.GetComponent<BaseTower>();
             ShopItem sitem = t.GetComponent<ShopItem>();
-            ShopItemSavedObf sitemS = new ShopItemSavedObf((bool)sitem.locked, sitem.cost);
+            ShopItemSavedObf sitemS = new ShopItemSavedObf(sitem.locked, sitem.cost);
             fbWsObf.AddShopTower(new TowerObf(tower.level,
                 tower.name.Replace("(Clone)", String.Empty),
                 t.transform.position,
@@ -655,11 +654,11 @@ public class SaveLoad : MonoBehaviour
         {
             BaseTower tower = t.GetComponent<BaseTower>();
             ShopItem sitem = t.GetComponent<ShopItem>();
-            ShopItemSavedObf sitemS = new ShopItemSavedObf((bool)sitem.locked, sitem.cost);
-            TowerObf gg = new TowerObf();
-            gg.shopItem = sitemS;
-            gg.name = tower.name;
-            iWsObf.AddShopTower(gg);
+            ShopItemSavedObf sitemS = new ShopItemSavedObf(sitem.locked, sitem.cost);
+            TowerObf savedTower = new TowerObf();
+            savedTower.shopItem = sitemS;
+            savedTower.name = tower.name;
+            iWsObf.AddShopTower(savedTower);
         }
 
         //save boost btns
