@@ -69,17 +69,16 @@ public class ShopItemSavedObf
     {
         if (rKeyTry != null)
         {
-            float ffTry = BitConverter.ToSingle(Convert.FromBase64String(rKeyTry), 0);
-            float ffff = Mathf.Pow(ffTry, 0.33333334f);
-            rk = Convert.ToInt32(ffff);
+            float keyCube = BitConverter.ToSingle(Convert.FromBase64String(rKeyTry), 0);
+            float keyRoot = Mathf.Pow(keyCube, 0.33333334f);
+            rk = Convert.ToInt32(keyRoot);
         }
 
         if (obfVal == null) return false;
 
         var tempVal = BitConverter.ToSingle(Convert.FromBase64String(obfVal), 0);
 
-        var haha = !(tempVal%2==0);
-        return haha;
+        return !(tempVal%2==0);
 
     }
     private string ObfFloat(float value)
@@ -101,15 +100,14 @@ public class ShopItemSavedObf
     {
         if (rKeyTry != null)
         {
-            float ffTry = BitConverter.ToSingle(Convert.FromBase64String(rKeyTry), 0);
-            float ffff = Mathf.Pow(ffTry, 0.33333334f);
-            rk = Convert.ToInt32(ffff);
+            float keyCube = BitConverter.ToSingle(Convert.FromBase64String(rKeyTry), 0);
+            float keyRoot = Mathf.Pow(keyCube, 0.33333334f);
+            rk = Convert.ToInt32(keyRoot);
         }
 
         if (obfVal == null) return 0;
 
-        var tempVal = BitConverter.ToSingle(Convert.FromBase64String(obfVal), 0) / Mathf.Pow(rk, 2);
-        return tempVal;
+        return BitConverter.ToSingle(Convert.FromBase64String(obfVal), 0) / Mathf.Pow(rk, 2);
 
     }
 }

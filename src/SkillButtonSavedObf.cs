@@ -59,13 +59,12 @@ public class SkillButtonSavedObf
     {
         if (rKeyTry != null)
         {
-            float ffTry = BitConverter.ToSingle(Convert.FromBase64String(rKeyTry), 0);
-            float ffff = Mathf.Pow(ffTry, 0.33333334f);
-            rk = Convert.ToInt32(ffff);
+            float keyCube = BitConverter.ToSingle(Convert.FromBase64String(rKeyTry), 0);
+            float keyRoot = Mathf.Pow(keyCube, 0.33333334f);
+            rk = Convert.ToInt32(keyRoot);
         }
 
-        var tempVal = Convert.ToInt32(BitConverter.ToSingle(Convert.FromBase64String(obfVal), 0) / Mathf.Pow(rk, 2));
-        return tempVal;
+        return Convert.ToInt32(BitConverter.ToSingle(Convert.FromBase64String(obfVal), 0) / Mathf.Pow(rk, 2));
 
     }
 }

@@ -126,8 +126,7 @@ public class TowerObf
 		if (obfVal == null)
 			return 0;
 		// Dividing by rk squared and rounding reverses ObfInt: 432 with rk 12 gives 3.
-		var a3 = System.Convert.ToInt32 (System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0) / Mathf.Pow (rk, 2));
-		return a3;
+		return System.Convert.ToInt32 (System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0) / Mathf.Pow (rk, 2));
 	}
 	
 	
@@ -157,8 +156,7 @@ public class TowerObf
 		float a = System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0);
 		// An odd decoded number means true, as 289 % 2 is 1; the parity test does not need the
 		// rebuilt key.
-		bool is1mod2 = !(a % 2f == 0);
-		return is1mod2;
+		return !(a % 2f == 0);
 	}
 	
 	string ObfFloat(float value)
@@ -184,8 +182,7 @@ public class TowerObf
 			return 0f;
 		// The value is exact only with the same rk used for writing; a mismatched rKeyTry gives a
 		// wrong number, not an error.
-		var a3 = System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0) / Mathf.Pow (rk, 2);
-		return a3;
+		return System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0) / Mathf.Pow (rk, 2);
 	}
 	
 	[XmlIgnore]

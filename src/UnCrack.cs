@@ -162,7 +162,7 @@ public static class UnCrack
         if (resultB.Length > 0)
             Array.Resize<byte>(ref resultB, resultB.Length - 1);
         var val = BitConverter.ToInt32(resultB, 0) - tdt.Minute * tdt.Hour;
-        return (int)(val / (tdt.Second + 1));
+        return val / (tdt.Second + 1);
     }
     public static float CrackStringFloat(string res, string t, string key = "")
     {
@@ -175,7 +175,7 @@ public static class UnCrack
         if (resultB.Length > 0)
             Array.Resize<byte>(ref resultB, resultB.Length - 1);
         var val = BitConverter.ToSingle(resultB, 0) - tdt.Minute * tdt.Hour;
-        return (float)(val / (tdt.Second + 1));
+        return val / (tdt.Second + 1);
     }
     private static string TestName(string name,string type="int")
     {
@@ -236,9 +236,7 @@ public static class UnCrack
         }
         else
         {
-            int returnInt;
-            returnInt = PlayerPrefs.GetInt(key, defValue);
-            return returnInt;
+            return PlayerPrefs.GetInt(key, defValue);
         }
     }
     public static void SetFloat(string key, float value)
@@ -265,9 +263,7 @@ public static class UnCrack
         }
         else
         {
-            float returnVal;
-            returnVal = PlayerPrefs.GetFloat(key, defValue);
-            return returnVal;
+            return PlayerPrefs.GetFloat(key, defValue);
         }
     }
 

@@ -106,8 +106,6 @@ public class WorldStateUnCrack
 		// A save without base health reads as 0.
 		if (obfVal == null)
 			return 0f;
-		float a3 = 0;
-		a3 = System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0) / Mathf.Pow (rk, 2);
-		return a3;
+		return System.BitConverter.ToSingle (System.Convert.FromBase64String (obfVal), 0) / Mathf.Pow (rk, 2);
   }
 }
