@@ -431,15 +431,15 @@ public class Tutorial : MonoBehaviour
         // a close request.
         if (Input.touchCount != 0 && Input.GetTouch(0).phase == TouchPhase.Began || (Input.GetMouseButtonDown(0) || bHideSocialMenu))
         {
-            bool debug_1, debug_2, debug_3;
-            debug_1 = (targetDialog != null);
-            if (debug_1)
-                debug_2 = (targetDialog.name != "SocialMenu");
-            else debug_2 = false;
-            debug_3 = bHideSocialMenu;
+            bool hasTargetDialog, notSocialMenu, closeRequested;
+            hasTargetDialog = (targetDialog != null);
+            if (hasTargetDialog)
+                notSocialMenu = (targetDialog.name != "SocialMenu");
+            else notSocialMenu = false;
+            closeRequested = bHideSocialMenu;
             // Goes on only if a panel is current and either it is not named "SocialMenu" or a
             // close was requested, so taps alone never dismiss a panel named SocialMenu.
-            if (debug_1 && (debug_2 || debug_3))
+            if (hasTargetDialog && (notSocialMenu || closeRequested))
         {
                 if (bHideSocialMenu)
                 {
