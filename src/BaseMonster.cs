@@ -70,9 +70,9 @@ public class BaseMonster : Unit
 
 		if(added != null)
 		{
-			go = NumOfWavesBeforeChange < AppState.CurrentWave - (int)added.WaveToAppear;
+			go = NumOfWavesBeforeChange < AppState.CurrentWave - added.WaveToAppear;
 
-			cw = CurrentWave - (int)added.WaveToAppear;
+			cw = CurrentWave - added.WaveToAppear;
 		}
 		
 		if(!go)
@@ -99,8 +99,7 @@ public class BaseMonster : Unit
 					}
 				}
 						
-				string str_temp = BaseName + "_0" + newIndex;
-				var gameObjTemp = MiscFunctions.GetChild(this.transform, str_temp);
+				var gameObjTemp = MiscFunctions.GetChild(this.transform, BaseName + "_0" + newIndex);
 				var disableThis = MiscFunctions.GetChild(this.transform, lastactive);
 				if(disableThis != null)
 				{
@@ -120,10 +119,7 @@ public class BaseMonster : Unit
 			CreepsStore.AddCreep(this.gameObject);
 
 		HideBody ();
-		int curentWave = AppState.CurrentWave;
-
-
-		ChangeBodyAccordingToWaveNum(curentWave);
+		ChangeBodyAccordingToWaveNum(AppState.CurrentWave);
 		
 		base.Place ();
 		_go = true;
@@ -143,22 +139,22 @@ public class BaseMonster : Unit
 
 	protected override void LookAt (Vector3 target)
 	{
-		rotateSpeed = (float)moveSpeed * 3f;
+		rotateSpeed = moveSpeed * 3f;
 		
 		if (_head.transform != transform) {
 			Vector3 targetDir = target - _head.transform.position;
-			float step = (float)rotateSpeed * Time.deltaTime * 5f;
+			float step = rotateSpeed * Time.deltaTime * 5f;
 			Vector3 newDir = Vector3.RotateTowards (_head.transform.forward, targetDir, step, 0.0f);
 			_head.transform.rotation = Quaternion.LookRotation (new Vector3 (newDir.x, _head.transform.forward.y, newDir.z));
 		}
 		if (_body.transform != transform) {
 			Vector3 targetDir = target - _body.transform.position;
-			float step = (float)rotateSpeed * Time.deltaTime;
+			float step = rotateSpeed * Time.deltaTime;
 			Vector3 newDir = Vector3.RotateTowards (_body.transform.forward, targetDir, step, 0.0f);
 			_body.transform.rotation = Quaternion.LookRotation (new Vector3 (newDir.x, _body.transform.forward.y, newDir.z));
 		}
 		Vector3 targetDir1 = target - transform.position;
-		float step1 = (float)rotateSpeed * Time.deltaTime;
+		float step1 = rotateSpeed * Time.deltaTime;
 		Vector3 newDir1 = Vector3.RotateTowards (transform.forward, targetDir1, step1, 0.0f);
 		transform.rotation = Quaternion.LookRotation (new Vector3 (newDir1.x, transform.forward.y, newDir1.z));
 		
@@ -173,12 +169,12 @@ public class BaseMonster : Unit
 	
 	protected virtual void MoveTo (Vector3 target, float distance = 0.15f)
 	{
-		if (Vector3.Distance (target, transform.position) > distance * Time.timeScale * (float)moveSpeed) {
+		if (Vector3.Distance (target, transform.position) > distance * Time.timeScale * moveSpeed) {
 			LookAt (target);
 			if (_rotating) {
-				transform.Translate (Vector3.forward * (float)moveSpeed * Time.deltaTime / 3f);
+				transform.Translate (Vector3.forward * moveSpeed * Time.deltaTime / 3f);
 			} else {
-				transform.Translate ( Vector3.forward * (float)moveSpeed * Time.deltaTime);
+				transform.Translate ( Vector3.forward * moveSpeed * Time.deltaTime);
 			}
 			if (!_moving) {
 				_moving = true;
@@ -196,7 +192,7 @@ public class BaseMonster : Unit
 				Debug.LogError ("++++++++++++++++++++++++++++++");
 				if (prevCell.X < Const.GroundArray.GetLength (0) && prevCell.X >= 0 &&
 				    prevCell.Y < Const.GroundArray.GetLength (1) && prevCell.Y >= 0 &&
-				    (object)prevCell != (object)cell) {
+				    prevCell != cell) {
 
 					Const.GroundArray [prevCell.X, prevCell.Y] = false;
 
@@ -216,8 +212,8 @@ public class BaseMonster : Unit
 		TempExposure exp = (TempExposure)msg.data;
 		if (!_slowpoke) {
 			_slowpokeEndTime = Time.time + exp.time;
-			_normalSpeed = (float)moveSpeed;
-			moveSpeed = (float)moveSpeed - exp.exposure * 0.01f * (float)moveSpeed;
+			_normalSpeed = moveSpeed;
+			moveSpeed = moveSpeed - exp.exposure * 0.01f * moveSpeed;
 			_slowpoke = true;
 		}
 	}
@@ -252,13 +248,13 @@ public class BaseMonster : Unit
 		
 	protected void GoBack (Message msg)
 	{
-		int num = (int)msg.data;
-		if (num >= _pathCounter) {
+		int stepsBack = (int)msg.data;
+		if (stepsBack >= _pathCounter) {
 			transform.position = _path [0];
 			_pathCounter = 0;
 		} else {
-			transform.position = _path [_pathCounter - num];
-			_pathCounter -= num;
+			transform.position = _path [_pathCounter - stepsBack];
+			_pathCounter -= stepsBack;
 		}
 	}
 
@@ -279,7 +275,7 @@ public class BaseMonster : Unit
 
 	protected override void SelfDestroy (GameObject killer)
 	{
-		float prize = UnityEngine.Random.Range((float)prizeMin, (float)prizeMax);
+		float prize = UnityEngine.Random.Range(prizeMin, prizeMax);
 		if (player != null && killer != this.gameObject) {
 			player.SendMessage ("SetBalance", new Message (this.gameObject, new Sum (prize, Currency.Experience)), SendMessageOptions.DontRequireReceiver);
 			
@@ -346,8 +342,7 @@ public class BaseMonster : Unit
 	{
 		for (var i = 0; i < targetTags.Length; i++) {
 			if (target.gameObject.tag == targetTags [i].ToString ()) {
-				float tempHealth = (float)target.gameObject.GetComponent<Unit> ().health;
-				DoDamage(target.gameObject, tempHealth);
+				DoDamage(target.gameObject, target.gameObject.GetComponent<Unit> ().health);
 			}
 		}
 	}
