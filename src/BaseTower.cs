@@ -47,14 +47,14 @@ public class BaseTower : Unit
 		TowersStore.AddTower (gameObject);
 		_lattice = FindObjectOfType (typeof(LatticeManager)) as LatticeManager;
 		if (_lattice != null)
-			_lattice.AddTower (gameObject, (float)viewRadius);
+			_lattice.AddTower (gameObject, viewRadius);
 	}
 
 	protected virtual void RemoveFromStores ()
 	{
 		TowersStore.DelTower (gameObject);
 		if (_lattice != null)
-			_lattice.RemoveTower (gameObject, (float)viewRadius);
+			_lattice.RemoveTower (gameObject, viewRadius);
 	}
 
 	protected virtual void OnDestroy ()
@@ -87,10 +87,10 @@ public class BaseTower : Unit
 			return;
 		LookAt (target.transform.position);
 		if (Time.time >= _nextAttackTime) {
-			Attack (target, (float)target.GetComponent<Unit> ().health);
+			Attack (target, target.GetComponent<Unit> ().health);
 			// a shot has landed once Attack clears doDamage again
 			if (!doDamage)
-				_nextAttackTime = Time.time + (float)attackInterval;
+				_nextAttackTime = Time.time + attackInterval;
 		}
 	}
 
@@ -98,7 +98,7 @@ public class BaseTower : Unit
 	{
 		_targets.RemoveAll (t => t == null || !t.activeSelf);
 		foreach (GameObject t in _targets) {
-			if ((float)t.GetComponent<Unit> ().health > 0)
+			if (t.GetComponent<Unit> ().health > 0)
 				return t;
 		}
 		return null;

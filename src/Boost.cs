@@ -10,14 +10,14 @@ public class Boost : BaseTower
 
 	public float GetTrueAttackPower ()
 	{
-		return (float)attackPower - (float)_powerSupportEffect - (float)_nanoPowerSupportEffect;
+		return attackPower - _powerSupportEffect - _nanoPowerSupportEffect;
 	}
 
 	public float GetTrueAttackInterval ()
 	{
-		float k = (float)_speedSupportEffect == 0 ? 1 : (float)_speedSupportEffect;
-		float n = (float)_nanoSpeedSupportEffect == 0 ? 1 : (float)_nanoSpeedSupportEffect;
-		return (float)attackInterval / (k * n);
+		float k = _speedSupportEffect == 0 ? 1 : _speedSupportEffect;
+		float n = _nanoSpeedSupportEffect == 0 ? 1 : _nanoSpeedSupportEffect;
+		return attackInterval / (k * n);
 	}
 
 	protected override void AddToStores ()
@@ -54,15 +54,15 @@ public class Boost : BaseTower
 		float interval = GetTrueAttackInterval ();
 		foreach (GameObject go in TowersStore.Towers) {
 			BaseTower tower = go.GetComponent<BaseTower> ();
-			if (Vector3.Distance (transform.position, go.transform.position) > (float)viewRadius)
+			if (Vector3.Distance (transform.position, go.transform.position) > viewRadius)
 				continue;
-			if (power > 0 && (bool)tower._powerSupportOn != on) {
-				tower.attackPower = on ? (float)tower.attackPower + power : (float)tower.attackPower - (float)tower._powerSupportEffect;
+			if (power > 0 && tower._powerSupportOn != on) {
+				tower.attackPower = on ? tower.attackPower + power : tower.attackPower - tower._powerSupportEffect;
 				tower._powerSupportEffect = on ? power : 0;
 				tower._powerSupportOn = on;
 			}
-			if (interval > 0 && interval < 1 && (bool)tower._speedSupportOn != on) {
-				tower.attackInterval = on ? (float)tower.attackInterval * interval : (float)tower.attackInterval / (float)tower._speedSupportEffect;
+			if (interval > 0 && interval < 1 && tower._speedSupportOn != on) {
+				tower.attackInterval = on ? tower.attackInterval * interval : tower.attackInterval / tower._speedSupportEffect;
 				tower._speedSupportEffect = on ? interval : 0;
 				tower._speedSupportOn = on;
 			}

@@ -26,19 +26,19 @@ public class BoostIndicator : MonoBehaviour {
     {
         // With no tower assigned, the renderers keep whatever state they had.
         if (tower == null) return;
-        if ((bool)tower._powerSupportOn && (bool)tower._speedSupportOn)
+        if (tower._powerSupportOn && tower._speedSupportOn)
         { 
             both.enabled = true;
             power.enabled = false;
             phase.enabled = false;
         }
-        else if ((bool)tower._powerSupportOn)
+        else if (tower._powerSupportOn)
         {
             power.enabled = true;
             both.enabled = false;
             phase.enabled = false;
         }
-        else if ((bool)tower._speedSupportOn)
+        else if (tower._speedSupportOn)
         {
             phase.enabled = true;
             both.enabled = false;

@@ -94,7 +94,7 @@ public class SpawnUnits : MonoBehaviour
 
 		BaseMonster monster = go.GetComponent<BaseMonster> ();
 		if (!_baseValues.ContainsKey (name))
-			_baseValues [name] = new float[] { (float)monster.health, (float)monster.attackPower };
+			_baseValues [name] = new float[] { monster.health, monster.attackPower };
 		float healthBonus;
 		_healthBonus.TryGetValue (HealthKeys.ContainsKey (name) ? HealthKeys [name] : name, out healthBonus);
 		monster.health = _baseValues [name] [0] + healthBonus;

@@ -99,12 +99,12 @@ public class Unit : MonoBehaviour
 		if (msg.data is Damage)
 		{
 			Damage dmg = (Damage)msg.data;
-			health -= (float)dmg.value;
+			health -= dmg.value;
 		}
 		else if (msg.data is float)
 			health -= (float)msg.data;
 		else if (msg.data is ObscuredFloat)
-			health -= (float)(ObscuredFloat)msg.data;
+			health -= (ObscuredFloat)msg.data;
 		if (health <= 0 && !doSelfDestroy) {
 			SelfDestroy (msg.sender);
 		}
@@ -113,11 +113,11 @@ public class Unit : MonoBehaviour
 	{
 		if (msg.data is Damage) {
 			Damage dmg = (Damage)msg.data;
-			health -= Mathf.Ceil (_baseHealth * 0.01f * (float)dmg.value);
+			health -= Mathf.Ceil (_baseHealth * 0.01f * dmg.value);
 		}else if (msg.data is float) {
 			health -= Mathf.Ceil (_baseHealth * 0.01f * (float)msg.data);
 		}else if (msg.data is ObscuredFloat) {
-			health -= Mathf.Ceil (_baseHealth * 0.01f * (float)(ObscuredFloat)msg.data);
+			health -= Mathf.Ceil (_baseHealth * 0.01f * (ObscuredFloat)msg.data);
 		}
 
 		if(health <= 0 && !doSelfDestroy) {
@@ -128,11 +128,11 @@ public class Unit : MonoBehaviour
 	{
 		if (msg.data is Damage) {
 			Damage dmg = (Damage)msg.data;
-			health -= Mathf.Ceil (health * 0.01f * (float)dmg.value);
+			health -= Mathf.Ceil (health * 0.01f * dmg.value);
 		}else if(msg.data is float) {
 			health -= Mathf.Ceil(health * 0.01f * (float)msg.data);
 		}else if(msg.data is ObscuredFloat) {
-			health -= Mathf.Ceil(health * 0.01f * (float)(ObscuredFloat)msg.data);
+			health -= Mathf.Ceil(health * 0.01f * (ObscuredFloat)msg.data);
 		}
 		
 		if(health <= 0 && !doSelfDestroy) {
