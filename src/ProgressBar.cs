@@ -46,7 +46,7 @@ public class ProgressBar : MonoBehaviour
         Vector2 point = new Vector2(screenPos.x + _shift.x, Screen.height - screenPos.y - _shift.y);
         // Example: health 30 over base health 120 gives 0.25, so with _size.x of 30 the inner bar
         // is 30 * 0.25 - 2 = 5.5 pixels wide.
-        float num = (float) _targetUnit.health/_targetUnit._baseHealth;
+        float healthRatio = _targetUnit.health/_targetUnit._baseHealth;
         if (_isNumbersNeed)
         {
             // The 24-pixel-high number box sits directly above the bar.
@@ -59,7 +59,7 @@ public class ProgressBar : MonoBehaviour
         GUI.DrawTexture(new Rect(0f, 0f, _size.x, _size.y), _tex);
         // The inner group is inset 1 pixel on each side and clips the full-size texture drawn in
         // it, which leaves a black border showing around the coloured fill.
-        GUI.BeginGroup(new Rect(1f, 1f, _size.x*num - 2f, _size.y - 2f));
+        GUI.BeginGroup(new Rect(1f, 1f, _size.x*healthRatio - 2f, _size.y - 2f));
         GUI.color = _color;
         GUI.DrawTexture(new Rect(0f, 0f, _size.x, _size.y), _tex);
         GUI.EndGroup();
